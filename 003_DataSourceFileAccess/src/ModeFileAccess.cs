@@ -1,0 +1,99 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Serialization;
+using System.IO;
+using System.Windows.Forms;
+using SharedObjects;
+using SharedObjects.Misc;
+using SharedObjects.Misc.XmlClass;
+using SharedObjects.DataMgmt;
+using DataSource.DataMgmt;
+
+namespace DataSource.FileAccess
+{
+    /// <summary>
+    /// Loads and saves the mode list as modes.xml; the list is replaced on each load.
+    /// </summary>
+    public class ModeFileAccess : XmlParserHelper
+    {
+        private string fileName;
+
+        /// <summary>
+        /// Returns the live list, so edits made through it are what save writes out.
+        /// </summary>
+        public IList<modeitem> modegroups { get { return modegroupsInt; } }
+
+
+        private List<modeitem> modegroupsInt = new List<modeitem>();
+
+        public ModeFileAccess(ILogging iLogging, string fileName, string dataFileDir)
+            : base(iLogging, dataFileDir)
+        {
+            this.fileName = fileName;
+        }
+        /// <summary>
+        /// Overwrites the file with the current list; returns false and shows an error box if
+        /// writing fails.
+        /// </summary>
+        public bool save()
+        {
+            bool result = false;
+            XmlSerializer xs = new XmlSerializer(modegroupsInt.GetType());
+            xs.UnknownNode += new XmlNodeEventHandler(xms_UnknownNode);
+            xs.UnknownAttribute += new XmlAttributeEventHandler(xms_UnknownAttribute);
+            xs.UnknownElement += new XmlElementEventHandler(xms_UnknownElement);
+            xs.UnreferencedObject += new UnreferencedObjectEventHandler(xms_UnreferencedObject);
+            TextWriter tw = null;
+            try
+            {
+                tw = new StreamWriter(dataFileDir + fileName);
+                xs.Serialize(tw, modegroupsInt);
+                result = true;
+            }
+            catch (Exception e)
+            {
+                MessageBox.Show(e.Message, "Save failed", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+            finally
+            {
+                if (tw != null)
+                    tw.Close();
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// On any read or parse error the list stays empty, an error box is shown, and a count of
+        /// zero is logged.
+        /// </summary>
+        public void load()
+        {
+            iLogging.appendText("Loading Modes.\r\n");
+            // Reset first so a failed read leaves an empty list rather than the previous contents.
+            modegroupsInt = new List<modeitem>();
+            XmlSerializer xs = new XmlSerializer(modegroupsInt.GetType());
+            xs.UnknownNode += new XmlNodeEventHandler(xms_UnknownNode);
+            xs.UnknownAttribute += new XmlAttributeEventHandler(xms_UnknownAttribute);
+            xs.UnknownElement += new XmlElementEventHandler(xms_UnknownElement);
+            xs.UnreferencedObject += new UnreferencedObjectEventHandler(xms_UnreferencedObject);
+            StreamReader sr = null;
+            try
+            {
+                sr = new StreamReader(dataFileDir + fileName);
+                modegroupsInt = (List<modeitem>)xs.Deserialize(createSafeReader(sr));
+            }
+            catch (Exception e)
+            {
+                MessageBox.Show(e.Message, "Load failed", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+            finally
+            {
+                if (sr != null)
+                    sr.Close();
+            }
+            modegroupsInt.Sort(Utils.modegroups_sorter);
+            iLogging.appendText(modegroups.Count + " Modes Loaded from XML file.\r\n");
+        }
+    }
+}
