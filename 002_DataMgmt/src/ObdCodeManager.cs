@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using SharedObjects;
 using DataSource.FileAccess;
 using SharedObjects.DataMgmt;
-using SharedObjects.Misc.XmlClass;
+using static SharedObjects.Misc.XmlClass;
 using Utils = SharedObjects.Misc.Utils;
 
 namespace DataMgmt

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using SharedObjects.Misc.XmlClass;
+using static SharedObjects.Misc.XmlClass;
 using SharedObjects.Misc;
 using SharedObjects.DataMgmt;
 

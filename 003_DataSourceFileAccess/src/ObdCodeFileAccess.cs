@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 
 using SharedObjects.Misc;
-using SharedObjects.Misc.XmlClass;
+using static SharedObjects.Misc.XmlClass;
 
 
 namespace DataSource.FileAccess

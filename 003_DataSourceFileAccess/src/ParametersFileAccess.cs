@@ -4,7 +4,7 @@ using System.Linq;
 using System.Xml.Serialization;
 using System.Windows.Forms;
 
-using SharedObjects.Misc.XmlClass;
+using static SharedObjects.Misc.XmlClass;
 using System.IO;
 using System.Collections;
 using SharedObjects;

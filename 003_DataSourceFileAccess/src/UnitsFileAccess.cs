@@ -6,9 +6,8 @@ using System.IO;
 using System.Windows.Forms;
 using SharedObjects;
 using SharedObjects.Misc;
-using SharedObjects.Misc.XmlClass;
+using static SharedObjects.Misc.XmlClass;
 using SharedObjects.DataMgmt;
-using DataSource.DataMgmt;
 
 namespace DataSource.FileAccess
 {

@@ -6,7 +6,7 @@ using System.Xml;
 using System.Windows.Forms;
 using SharedObjects;
 using SharedObjects.Misc;
-using SharedObjects.Misc.XmlClass;
+using static SharedObjects.Misc.XmlClass;
 using System.IO;
 
 namespace DataSource.FileAccess

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 
 using SharedObjects.Misc;
-using SharedObjects.Misc.XmlClass;
+using static SharedObjects.Misc.XmlClass;
 
 
 

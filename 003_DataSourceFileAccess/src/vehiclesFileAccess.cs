@@ -4,8 +4,9 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 
+using SharedObjects.Api;
 using SharedObjects.Misc;
-using SharedObjects.Misc.XmlClass;
+using static SharedObjects.Misc.XmlClass;
 
 
 
@@ -99,25 +100,25 @@ namespace DataSource.FileAccess
                 switch (mf.flag)
                 {
                     case "START_OF_MESSAGE":
-                        flags |= (uint)DataSource.PassThru.J2534.PASSTHRU_MSG_TX_FLAGS.START_OF_MESSAGE;
+                        flags |= (uint)PassThruConstants.rxflags.START_OF_MESSAGE;
                         break;
                     case "ISO15765_FRAME_PAD":
-                        flags |= (uint)DataSource.PassThru.J2534.PASSTHRU_MSG_TX_FLAGS.ISO15765_FRAME_PAD;
+                        flags |= (uint)PassThruConstants.txflags.ISO15765_FRAME_PAD;
                         break;
                     case "ISO15765_ADDR_TYPE":
-                        flags |= (uint)DataSource.PassThru.J2534.PASSTHRU_MSG_TX_FLAGS.ISO15765_ADDR_TYPE;
+                        flags |= (uint)PassThruConstants.txflags.ISO15765_ADDR_TYPE;
                         break;
                     case "CAN_29BIT_ID":
-                        flags |= (uint)DataSource.PassThru.J2534.PASSTHRU_MSG_TX_FLAGS.CAN_29BIT_ID;
+                        flags |= (uint)PassThruConstants.txflags.CAN_29BIT_ID;
                         break;
                     case "WAIT_P3_MIN_ONLY":
-                        flags |= (uint)DataSource.PassThru.J2534.PASSTHRU_MSG_TX_FLAGS.WAIT_P3_MIN_ONLY;
+                        flags |= (uint)PassThruConstants.txflags.WAIT_P3_MIN_ONLY;
                         break;
                     case "SCI_MODE":
-                        flags |= (uint)DataSource.PassThru.J2534.PASSTHRU_MSG_SCI.SCI_MODE;
+                        flags |= (uint)PassThruConstants.txflags.SCI_MODE;
                         break;
                     case "SCI_TX_VOLTAGE":
-                        flags |= (uint)DataSource.PassThru.J2534.PASSTHRU_MSG_SCI.SCI_TX_VOLTAGE;
+                        flags |= (uint)PassThruConstants.txflags.SCI_TX_VOLTAGE;
                         break;
 
                     default:

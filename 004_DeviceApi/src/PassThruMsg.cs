@@ -44,7 +44,37 @@ namespace DeviceApi
             this.Data = Data;
         }
 
+        /// <summary>
+        /// Copies a native message; like getMaskedMsg, Data is the whole buffer and DataSize tells
+        /// how much of it is used.
+        /// </summary>
+        public unsafe PassThruMsg(PASSTHRU_MSG* pMsg)
+        {
+            this.isSentData = false;
+            this.ProtocolID = pMsg->ProtocolID;
+            this.RxStatus = pMsg->RxStatus;
+            this.TxFlags = pMsg->TxFlags;
+            this.Timestamp = pMsg->Timestamp;
+            this.DataSize = pMsg->DataSize;
+            this.ExtraDataIndex = pMsg->ExtraDataIndex;
+            this.Data = new byte[PassThruConstants.MAX_DATA_SIZE];
+            for (int i = 0; i < PassThruConstants.MAX_DATA_SIZE; i++)
+                this.Data[i] = pMsg->Data[i];
+        }
+
         #endregion
+
+        public unsafe void toStruct(PASSTHRU_MSG* pMsg)
+        {
+            pMsg->ProtocolID = ProtocolID;
+            pMsg->RxStatus = RxStatus;
+            pMsg->TxFlags = TxFlags;
+            pMsg->Timestamp = Timestamp;
+            pMsg->DataSize = DataSize;
+            pMsg->ExtraDataIndex = ExtraDataIndex;
+            for (int i = 0; i < Data.Length && i < PassThruConstants.MAX_DATA_SIZE; i++)
+                pMsg->Data[i] = Data[i];
+        }
 
         public static IPassThruMsg getMaskedMsg(Protocols protocol)
         {

@@ -7,7 +7,7 @@ using SharedObjects;
 using System.Drawing.Drawing2D;
 using System.Drawing.Text;
 using SharedObjects.Misc;
-using SharedObjects.Misc.XmlClass;
+using static SharedObjects.Misc.XmlClass;
 using Gauges.TelltalePanel;
 
 namespace Gauges

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using SharedObjects;
 using SharedObjects.Misc;
 using SharedObjects.Misc.Objects;
-using SharedObjects.Misc.XmlClass;
+using static SharedObjects.Misc.XmlClass;
 using SharedObjects.Protocol;
 using SharedObjects.Protocol.OBD;
 using SharedObjects.Protocol.OBD.SSM;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using SharedObjects.Misc.XmlClass;
+using static SharedObjects.Misc.XmlClass;
 using SharedObjects.Misc;
 using SharedObjects.Protocol;
 

@@ -61,19 +61,19 @@ namespace Protocol
                     // the adapter passes through.
                     switch (protocolHandler.protocol.id)
                     {
-                        case PassThruProtocol.J1850VPW:
-                        case PassThruProtocol.J1850PWM:
-                        case PassThruProtocol.CAN:
-                        case PassThruProtocol.SCI_A_ENGINE:
-                        case PassThruProtocol.SCI_A_TRANS:
-                        case PassThruProtocol.SCI_B_ENGINE:
-                        case PassThruProtocol.SCI_B_TRANS:
+                        case Protocols.J1850VPW:
+                        case Protocols.J1850PWM:
+                        case Protocols.CAN:
+                        case Protocols.SCI_A_ENGINE:
+                        case Protocols.SCI_A_TRANS:
+                        case Protocols.SCI_B_ENGINE:
+                        case Protocols.SCI_B_TRANS:
                             break;
-                        case PassThruProtocol.ISO9141:
-                        case PassThruProtocol.ISO14230:
+                        case Protocols.ISO9141:
+                        case Protocols.ISO14230:
                             setDefaultISO9141LoggerFilter();
                             break;
-                        case PassThruProtocol.ISO15765:
+                        case Protocols.ISO15765:
                             setDefaultISO15765LoggerFilter();
                             break;
                         default:
@@ -146,8 +146,8 @@ namespace Protocol
         /// </summary>
         public void setRawLoggerFilter()
         {
-            IPassThruMsg maskMsg = PassThruMsg.getMaskedMsg(PassThruProtocol.CAN);
-            IPassThruMsg patternMsg = PassThruMsg.getMaskedMsg(PassThruProtocol.CAN);
+            IPassThruMsg maskMsg = PassThruMsg.getMaskedMsg(Protocols.CAN);
+            IPassThruMsg patternMsg = PassThruMsg.getMaskedMsg(Protocols.CAN);
             maskMsg.DataSize = 4;
             maskMsg.TxFlags = 0x40;
             patternMsg.DataSize = 4;
@@ -155,7 +155,7 @@ namespace Protocol
 
             int msgId;
             PassThruConstants.resultCode res =
-                passThruConnection.Gl_PassThruStartMsgFilter(PassThruConstants.PASS_THRU_FILTER.PASS_FILTER, maskMsg, patternMsg, null, out msgId);
+                passThruConnection.Gl_PassThruStartMsgFilter(PassThruConstants.filters.PASS_FILTER, maskMsg, patternMsg, null, out msgId);
             string errtxt = string.Empty;
             if (!iLogging.errTestConnection(passThruConnection, res, out errtxt))
             {
@@ -191,8 +191,8 @@ namespace Protocol
         private void setDefaultISO9141LoggerFilter()
         {
             Protocols protocol = protocolHandler.protocol;
-            IPassThruMsg maskMsg = PassThruMsg.getMaskedMsg(PassThruProtocol.ISO9141);
-            IPassThruMsg patternMsg = PassThruMsg.getMaskedMsg(PassThruProtocol.ISO9141);
+            IPassThruMsg maskMsg = PassThruMsg.getMaskedMsg(Protocols.ISO9141);
+            IPassThruMsg patternMsg = PassThruMsg.getMaskedMsg(Protocols.ISO9141);
             maskMsg.Data[0] = 0x00;
             patternMsg.Data[0] = 0x00;
             maskMsg.DataSize = 1;
@@ -206,7 +206,7 @@ namespace Protocol
 
             int msgId;
             PassThruConstants.resultCode res =
-                passThruConnection.Gl_PassThruStartMsgFilter(PassThruConstants.PASS_THRU_FILTER.PASS_FILTER, maskMsg, patternMsg, null, out msgId);
+                passThruConnection.Gl_PassThruStartMsgFilter(PassThruConstants.filters.PASS_FILTER, maskMsg, patternMsg, null, out msgId);
             string errtxt = string.Empty;
             if (!iLogging.errTestConnection(passThruConnection, res, out errtxt))
             {
@@ -215,7 +215,7 @@ namespace Protocol
             }
             else
             {
-                FilterItem f = new FilterItem(msgId, PassThruConstants.PASS_THRU_FILTER.PASS_FILTER, 2,
+                FilterItem f = new FilterItem(msgId, PassThruConstants.filters.PASS_FILTER, 2,
                     mask, pattern, flow, txFlags, protocol);
                 filterList.Add(msgId, f);
                 iLogging.appendText("Filter " + f.filterId + ", data: " + f.ToString() + " Activated.\r\n");
@@ -245,7 +245,7 @@ namespace Protocol
                     destinationAddress |= sourceAddress & 0x00FF;
                     sourceAddr |= ((sourceAddress << 8) & 0xFF00);
                     sourceAddr |= (i & 0xFF);
-                    if (!setISO15765LoggerFilter(PassThruConstants.PASS_THRU_FILTER.FLOW_CONTROL_FILTER, protocolHandler.protocol,
+                    if (!setISO15765LoggerFilter(PassThruConstants.filters.FLOW_CONTROL_FILTER, protocolHandler.protocol,
                         0xFFFFFFFF, sourceAddr, destinationAddress, 4))
                     {
                         return;
@@ -257,7 +257,7 @@ namespace Protocol
                 for (int i = 0; i < 8; i++)
                 {
                     // 11-bit pairs: response 0x7E8+i with request 0x7E0+i, for i=0..7.
-                    if (!setISO15765LoggerFilter(PassThruConstants.PASS_THRU_FILTER.FLOW_CONTROL_FILTER, protocolHandler.protocol,
+                    if (!setISO15765LoggerFilter(PassThruConstants.filters.FLOW_CONTROL_FILTER, protocolHandler.protocol,
                                 0xFFFFFFFF, (uint)(0x7E8 + i), (uint)(0x7E0 + i), 4))
                     {
                         return;

@@ -192,16 +192,16 @@ namespace Protocol
                                 case PassThruConstants.resultCode.ERR_BUFFER_EMPTY :
                                     break;
                                 case PassThruConstants.resultCode.ERR_DEVICE_NOT_CONNECTED :
-                                    iLogging.appendText("[" + msgNum + "]: Not Connected - please connect first.\r\n", (int) ILogging.logLevel.ERROR);
+                                    iLogging.appendText("[" + msgNum + "]: Not Connected - please connect first.\r\n", (int) LogLevel.LOG_ERROR);
                                     doRun = false;
                                     break;
                                 case PassThruConstants.resultCode.ERR_FAILED :
-                                    iLogging.appendText("[" + msgNum + "]: Read Fail - Terminating.\r\n", (int) ILogging.logLevel.ERROR);
+                                    iLogging.appendText("[" + msgNum + "]: Read Fail - Terminating.\r\n", (int) LogLevel.LOG_ERROR);
                                     iLogging.appendText("Last Error: " + passThruConnection.lastError + "\r\n");
                                     doRun = false;
                                     break;
                                 default:
-                                    iLogging.appendText("[" + msgNum + "]: {" + numMsgs + "} [" + res + "] " + passThruConnection.lastError + "\r\n", (int) ILogging.logLevel.ERROR);
+                                    iLogging.appendText("[" + msgNum + "]: {" + numMsgs + "} [" + res + "] " + passThruConnection.lastError + "\r\n", (int) LogLevel.LOG_ERROR);
                                     break;
                             }
                             /* Save CPU */
@@ -211,7 +211,7 @@ namespace Protocol
                                 msgPassed = true;
                                 // Echoes of sent frames, padding-error frames and error
                                 // indications are dropped and passed to no handler.
-                                if (((rxmsg.RxStatus & (uint) MsgCommon.ReadMessageFlags.TX_MSG_TYPE) == 0) && ((rxmsg.RxStatus & (uint) MsgCommon.ReadMessageFlags.ISO15765_PADDING_ERROR) == 0) && ((rxmsg.RxStatus & (uint) MsgCommon.ReadMessageFlags.ERROR_MESSAGE) == 0)) {
+                                if (((rxmsg.RxStatus & (uint) PassThruConstants.rxflags.TX_MSG_TYPE) == 0) && ((rxmsg.RxStatus & (uint) PassThruConstants.rxflags.ISO15765_PADDING_ERROR) == 0) && ((rxmsg.RxStatus & (uint) PassThruConstants.rxflags.RX_BREAK) == 0)) {
                                     if (rawReceiver != null) {
                                         // A false return from the raw receiver means it took the
                                         // message, so the protocol handler is skipped.
@@ -228,7 +228,7 @@ namespace Protocol
                             } catch (IndexOutOfRangeException soore) {
                                 // Index errors point to a short or malformed frame. They are
                                 // logged and the loop goes on.
-                                iLogging.appendText("Index out of range, corrupt message?\r\n" + soore.Message + "\r\n\r\n" + soore.StackTrace + "\r\n", (int) ILogging.logLevel.ERROR);
+                                iLogging.appendText("Index out of range, corrupt message?\r\n" + soore.Message + "\r\n\r\n" + soore.StackTrace + "\r\n", (int) LogLevel.LOG_ERROR);
                                 iLogging.dispMsg("Ex", rxmsg);
                             } catch (Exception ex) {
                                 /* http://blogs.msdn.com/b/bclteam/archive/2006/06/...

@@ -1,4 +1,4 @@
-using SharedObjects.Misc.XmlClass;
+using static SharedObjects.Misc.XmlClass;
 using SharedObjects.Protocol;
 
 namespace Protocol

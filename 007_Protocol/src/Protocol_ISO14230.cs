@@ -166,7 +166,7 @@ namespace Protocol
                 byte[] payload = extractPayload(rxmsg, dataStart);
                 dispatchMessage(rxmsg, payload, (uint) source, 0);
             } else {
-                iLogging.appendText("Data start is beyond end of received data.\r\n", (int) ILogging.logLevel.ERROR);
+                iLogging.appendText("Data start is beyond end of received data.\r\n", (int) LogLevel.LOG_ERROR);
             }
         }
 

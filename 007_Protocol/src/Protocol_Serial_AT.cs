@@ -281,7 +281,7 @@ namespace Protocol
                         // reads at least three header bytes.
                         if (data.Length >= 3)
                         {
-                            IPassThruMsg rxmsg = PassThruMsg.getMaskedMsg(PassThruProtocol.ISO15765);
+                            IPassThruMsg rxmsg = PassThruMsg.getMaskedMsg(Protocols.ISO15765);
                             for (int i = 0; i < data.Length; i++)
                             {
                                 rxmsg.Data[i] = data[i];

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using System.Threading;
 using SharedObjects.Api;
 using SharedObjects.Protocol;
-using SharedObjects.Misc.XmlClass;
+using static SharedObjects.Misc.XmlClass;
 using CanApp.CAN;
 using UserInterface.GUI.Objects;
 using SharedObjects.GUI;

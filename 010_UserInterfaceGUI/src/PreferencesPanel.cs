@@ -2,7 +2,7 @@ using DataSource.FileAccess;
 using SharedObjects;
 using SharedObjects.DataMgmt;
 using SharedObjects.Misc;
-using SharedObjects.Misc.XmlClass;
+using static SharedObjects.Misc.XmlClass;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

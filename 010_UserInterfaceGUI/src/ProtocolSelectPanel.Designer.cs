@@ -11,7 +11,7 @@ using SharedObjects.Misc;
 using SharedObjects.Protocol;
 using SharedObjects.GUI;
 using SharedObjects.DataMgmt;
-using SharedObjects.Misc.XmlClass;
+using static SharedObjects.Misc.XmlClass;
 using SharedObjects.Protocol.OBD;
 using SharedObjects.Api;
 using SharedObjects.GUI.Popup;

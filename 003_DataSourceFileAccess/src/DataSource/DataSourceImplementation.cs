@@ -5,7 +5,7 @@ using SharedObjects;
 using DataSource.FileAccess;
 using System.Windows.Forms;
 using SharedObjects.Misc;
-using SharedObjects.Misc.XmlClass;
+using static SharedObjects.Misc.XmlClass;
 using System.IO;
 
 namespace DataSource

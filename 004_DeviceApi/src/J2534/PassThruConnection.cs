@@ -402,7 +402,7 @@ namespace DeviceApi.J2534
 		 */
 		public PassThruConstants.resultCode IoctlSetDataRate(uint value)
 		{
-			return IoctlSetParameter((uint)PassThruConstants.IoCtrlParam.DataRate, value);
+			return IoctlSetParameter((uint)IoctlParameter.DATA_RATE, value);
 		}
 
 
@@ -415,7 +415,7 @@ namespace DeviceApi.J2534
 		 */
 		public PassThruConstants.resultCode IoctlSetLoopback(bool state)
 		{
-			return IoctlSetParameter((uint)PassThruConstants.IoCtrlParam.Loopback, (uint)(state ? 1 : 0));
+			return IoctlSetParameter((uint)IoctlParameter.LOOPBACK, (uint)(state ? 1 : 0));
 		}
 
 
@@ -429,7 +429,7 @@ namespace DeviceApi.J2534
 		public PassThruConstants.resultCode IoctlSetNodeAddress(uint value)
 		{
 			// Only the low byte is sent. For example, 0x1F3 becomes 0xF3.
-			return IoctlSetParameter((uint)PassThruConstants.IoCtrlParam.NodeAddress, value & 0xFF);
+			return IoctlSetParameter((uint)IoctlParameter.NODE_ADDRESS, value & 0xFF);
 		}
 
 
@@ -444,7 +444,7 @@ namespace DeviceApi.J2534
 		public PassThruConstants.resultCode IoctlSetNetworkLine(uint value)
 		{
 			// Only the low two bits are kept, so 5 becomes 1.
-			return IoctlSetParameter((uint)PassThruConstants.IoCtrlParam.NetworkLine, value & 0x03);
+			return IoctlSetParameter((uint)IoctlParameter.NETWORK_LINE, value & 0x03);
 		}
 
 
@@ -470,7 +470,7 @@ namespace DeviceApi.J2534
 			scParamList.NumOfParams = 1;
 			scParamList.ConfigPtr = scParamPtr;
 
-			PassThruConstants.resultCode result = passThruDevice.passThruInterface.PassThruIoctl(ChannelID, (int)PassThruConstants.ioctls.SET_CONFIG, scParamListPtr, null);
+			PassThruConstants.resultCode result = passThruDevice.passThruInterface.PassThruIoctl(ChannelID, (int)IoctlFunction.SET_CONFIG, scParamListPtr, null);
 
 			if (result != PassThruConstants.resultCode.STATUS_NOERROR)
 			{
@@ -508,7 +508,7 @@ namespace DeviceApi.J2534
 			scParamList.NumOfParams = 1;
 			scParamList.ConfigPtr = scParamPtr;
 
-			PassThruConstants.resultCode result = passThruDevice.passThruInterface.PassThruIoctl(ChannelID, (int)PassThruConstants.ioctls.GET_CONFIG, scParamListPtr, null);
+			PassThruConstants.resultCode result = passThruDevice.passThruInterface.PassThruIoctl(ChannelID, (int)IoctlFunction.GET_CONFIG, scParamListPtr, null);
 
 			if (result != PassThruConstants.resultCode.STATUS_NOERROR)
 			{
@@ -539,7 +539,7 @@ namespace DeviceApi.J2534
 			uint value2;
 			uint* valPtr = &value2;
 
-			PassThruConstants.resultCode result = passThruDevice.passThruInterface.PassThruIoctl(ChannelID, (int)PassThruConstants.ioctls.READ_VBATT, null, valPtr);
+			PassThruConstants.resultCode result = passThruDevice.passThruInterface.PassThruIoctl(ChannelID, (int)IoctlFunction.READ_VBATT, null, valPtr);
 
 			if (result != PassThruConstants.resultCode.STATUS_NOERROR)
 			{
@@ -587,7 +587,7 @@ namespace DeviceApi.J2534
 				*pOutput.data = 0;
 				*(pOutput.data + 1) = 0;
 
-				result = passThruDevice.passThruInterface.PassThruIoctl(ChannelID, (int)PassThruConstants.ioctls.FIVE_BAUD_INIT, &pInput, &pOutput);
+				result = passThruDevice.passThruInterface.PassThruIoctl(ChannelID, (int)IoctlFunction.FIVE_BAUD_INIT, &pInput, &pOutput);
 
 				if (result != PassThruConstants.resultCode.STATUS_NOERROR)
 				{
@@ -600,8 +600,8 @@ namespace DeviceApi.J2534
 
 				// These are read even on failure. The pre-zeroed bytes then make both keywords 0.
 				outBytes = (uint)pOutput.bytes;
-				keyword1 = (*pOutput.data) & 0xFF;
-				keyword2 = (*(pOutput.data + 1)) & 0xFF;
+				keyword1 = (uint)((*pOutput.data) & 0xFF);
+				keyword2 = (uint)((*(pOutput.data + 1)) & 0xFF);
 			}
 
 			finally
@@ -613,6 +613,34 @@ namespace DeviceApi.J2534
 		}
 
 		/**
+		 * Fast initialisation (ISO 14230): sends the StartCommunication request (0x81) from
+		 * srcaddress to the functional target 0x33 and returns the ECU's response message.
+		 */
+		public unsafe PassThruConstants.resultCode IoctlFastInit(int protocol, uint srcaddress, out IPassThruMsg result)
+		{
+			PASSTHRU_MSG input = new PASSTHRU_MSG();
+			PASSTHRU_MSG output = new PASSTHRU_MSG();
+			IPassThruMsg request = new PassThruMsg(true, protocol, 0, 0, 0, 4, 0, new byte[] { 0xC1, 0x33, (byte)(srcaddress & 0xFF), 0x81 });
+			request.toStruct(&input);
+			output.ProtocolID = protocol;
+
+			PassThruConstants.resultCode res = passThruDevice.passThruInterface.PassThruIoctl(ChannelID, IoctlFunction.FAST_INIT, &input, &output);
+
+			if (res != PassThruConstants.resultCode.STATUS_NOERROR)
+			{
+				lastError = Gl_PassThruGetLastError();
+			}
+			else
+			{
+				lastError = "Success";
+			}
+
+			// Like IoctlFiveBaudInit, the output is read even on failure (then it is empty).
+			result = new PassThruMsg(&output);
+			return res;
+		}
+
+		/**
 		 * Clears the device input buffer
 		 * 
 		 * @param none
@@ -621,7 +649,7 @@ namespace DeviceApi.J2534
 		 */
 		public unsafe PassThruConstants.resultCode IoctlClearTxBuffer()
 		{
-			PassThruConstants.resultCode result = passThruDevice.passThruInterface.PassThruIoctl(ChannelID, (int)PassThruConstants.ioctls.CLEAR_TX_BUFFER, null, null);
+			PassThruConstants.resultCode result = passThruDevice.passThruInterface.PassThruIoctl(ChannelID, (int)IoctlFunction.CLEAR_TX_BUFFER, null, null);
 
 			if (result != PassThruConstants.resultCode.STATUS_NOERROR)
 			{
@@ -645,7 +673,7 @@ namespace DeviceApi.J2534
 		 */
 		public unsafe PassThruConstants.resultCode IoctlClearRxBuffer()
 		{
-			PassThruConstants.resultCode result = passThruDevice.passThruInterface.PassThruIoctl(ChannelID, (int)PassThruConstants.ioctls.CLEAR_RX_BUFFER, null, null);
+			PassThruConstants.resultCode result = passThruDevice.passThruInterface.PassThruIoctl(ChannelID, (int)IoctlFunction.CLEAR_RX_BUFFER, null, null);
 
 			if (result != PassThruConstants.resultCode.STATUS_NOERROR)
 			{
@@ -669,7 +697,7 @@ namespace DeviceApi.J2534
 		 */
 		public unsafe PassThruConstants.resultCode IoctlClearPeriodicMsgs()
 		{
-			PassThruConstants.resultCode result = passThruDevice.passThruInterface.PassThruIoctl(ChannelID, (int)PassThruConstants.ioctls.CLEAR_PERIODIC_MSGS, null, null);
+			PassThruConstants.resultCode result = passThruDevice.passThruInterface.PassThruIoctl(ChannelID, (int)IoctlFunction.CLEAR_PERIODIC_MSGS, null, null);
 
 			if (result != PassThruConstants.resultCode.STATUS_NOERROR)
 			{
@@ -693,7 +721,7 @@ namespace DeviceApi.J2534
 		 */
 		public unsafe PassThruConstants.resultCode IoctlClearMsgFilters()
 		{
-			PassThruConstants.resultCode result = passThruDevice.passThruInterface.PassThruIoctl(ChannelID, (int)PassThruConstants.ioctls.CLEAR_MSG_FILTERS, null, null);
+			PassThruConstants.resultCode result = passThruDevice.passThruInterface.PassThruIoctl(ChannelID, (int)IoctlFunction.CLEAR_MSG_FILTERS, null, null);
 
 			if (result != PassThruConstants.resultCode.STATUS_NOERROR)
 			{
@@ -717,7 +745,7 @@ namespace DeviceApi.J2534
 		 */
 		public unsafe PassThruConstants.resultCode IoctlClearFunctMsgLookupTable()
 		{
-			PassThruConstants.resultCode result = passThruDevice.passThruInterface.PassThruIoctl(ChannelID, (int)PassThruConstants.ioctls.CLEAR_FUNCT_MSG_LOOKUP_TABLE, null, null);
+			PassThruConstants.resultCode result = passThruDevice.passThruInterface.PassThruIoctl(ChannelID, (int)IoctlFunction.CLEAR_FUNCT_MSG_LOOKUP_TABLE, null, null);
 
 			if (result != PassThruConstants.resultCode.STATUS_NOERROR)
 			{
@@ -749,7 +777,7 @@ namespace DeviceApi.J2534
 			byte internalBuf = (byte)(address & 0xFF);
 			pInput.data = &internalBuf;
 
-			PassThruConstants.resultCode result = passThruDevice.passThruInterface.PassThruIoctl(ChannelID, (int)PassThruConstants.ioctls.ADD_TO_FUNCT_MSG_LOOKUP_TABLE, &pInput, null);
+			PassThruConstants.resultCode result = passThruDevice.passThruInterface.PassThruIoctl(ChannelID, (int)IoctlFunction.ADD_TO_FUNCT_MSG_LOOKUP_TABLE, &pInput, null);
 
 			if (result != PassThruConstants.resultCode.STATUS_NOERROR)
 			{
@@ -780,7 +808,7 @@ namespace DeviceApi.J2534
 			byte internalBuf = (byte)(address & 0xFF);
 			pInput.data = &internalBuf;
 
-			PassThruConstants.resultCode result = passThruDevice.passThruInterface.PassThruIoctl(ChannelID, (int)PassThruConstants.ioctls.DELETE_FROM_FUNCT_MSG_LOOKUP_TABLE, &pInput, null);
+			PassThruConstants.resultCode result = passThruDevice.passThruInterface.PassThruIoctl(ChannelID, (int)IoctlFunction.DELETE_FROM_FUNCT_MSG_LOOKUP_TABLE, &pInput, null);
 
 			if (result != PassThruConstants.resultCode.STATUS_NOERROR)
 			{
@@ -807,7 +835,7 @@ namespace DeviceApi.J2534
 			uint value2;
 			uint* valPtr = &value2;
 
-			PassThruConstants.resultCode result = passThruDevice.passThruInterface.PassThruIoctl(ChannelID, (int)PassThruConstants.ioctls.READ_PROG_VOLTAGE, null, valPtr);
+			PassThruConstants.resultCode result = passThruDevice.passThruInterface.PassThruIoctl(ChannelID, (int)IoctlFunction.READ_PROG_VOLTAGE, null, valPtr);
 
 			if (result != PassThruConstants.resultCode.STATUS_NOERROR)
 			{

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Threading;
-using PassThruException = SharedObjects.Api.PassThruException;
 using PassThruConstants = SharedObjects.Api.PassThruConstants;
 using SharedObjects.Protocol;
 using VectorComm;
@@ -203,6 +202,68 @@ namespace DeviceApi.J2534 {
                 return PassThruConstants.resultCode.STATUS_NOERROR;
             }
             return PassThruConstants.resultCode.ERR_INVALID_CHANNEL_ID;
+        }
+
+        /// <summary>
+        /// Hands out the payloads processPayload queued, waiting up to Timeout ms for the first.
+        /// Each message holds the 4-byte address followed by the data (see PayloadItem).
+        /// </summary>
+        public unsafe PassThruConstants.resultCode PassThruReadMsgs(Int32 ChannelID, PASSTHRU_MSG* pMsg, Int32* pNumMsgs, Int32 Timeout) {
+            if (!openChannels.ContainsKey(ChannelID)) {
+                return PassThruConstants.resultCode.ERR_INVALID_CHANNEL_ID;
+            }
+            int protocolId = openChannels[ChannelID].protocol.id;
+            int wanted = *pNumMsgs;
+            int read = 0;
+            lock (inQueue) {
+                if (inQueue.Count == 0 && Timeout > 0) {
+                    Monitor.Wait(inQueue, Timeout);
+                }
+                while (read < wanted && inQueue.Count > 0) {
+                    byte[] data = inQueue.Dequeue().passthruData;
+                    PASSTHRU_MSG* msg = pMsg + read;
+                    msg->ProtocolID = protocolId;
+                    msg->RxStatus = 0;
+                    msg->TxFlags = 0;
+                    msg->Timestamp = Environment.TickCount;
+                    msg->DataSize = data.Length;
+                    msg->ExtraDataIndex = data.Length;
+                    for (int i = 0; i < data.Length && i < PassThruConstants.MAX_DATA_SIZE; i++) {
+                        msg->Data[i] = data[i];
+                    }
+                    read++;
+                }
+            }
+            *pNumMsgs = read;
+            return read > 0 ? PassThruConstants.resultCode.STATUS_NOERROR : PassThruConstants.resultCode.ERR_BUFFER_EMPTY;
+        }
+
+        /// <summary>
+        /// Each message is the 4-byte big-endian CAN address followed by the payload, which the
+        /// session layer frames (single or multi frame) and sends.
+        /// </summary>
+        public unsafe PassThruConstants.resultCode PassThruWriteMsgs(Int32 ChannelID, PASSTHRU_MSG* pMsg, Int32* pNumMsgs, Int32 Timeout) {
+            if (!openChannels.ContainsKey(ChannelID)) {
+                return PassThruConstants.resultCode.ERR_INVALID_CHANNEL_ID;
+            }
+            if (sessionLayer == null) {
+                return PassThruConstants.resultCode.ERR_DEVICE_NOT_CONNECTED;
+            }
+            for (int n = 0; n < *pNumMsgs; n++) {
+                PASSTHRU_MSG* msg = pMsg + n;
+                if (msg->DataSize < 4) {
+                    lastError = "Message shorter than its address";
+                    *pNumMsgs = n;
+                    return PassThruConstants.resultCode.ERR_INVALID_MSG;
+                }
+                uint address = parseMask(msg);
+                List<byte> payload = new List<byte>();
+                for (int i = 4; i < msg->DataSize; i++) {
+                    payload.Add(msg->Data[i]);
+                }
+                sessionLayer.sendData(address, payload, (uint)payload.Count);
+            }
+            return PassThruConstants.resultCode.STATUS_NOERROR;
         }
 
         public unsafe PassThruConstants.resultCode PassThruStartPeriodicMsg(Int32 ChannelID, PASSTHRU_MSG* pMsg, Int32* pMsgID, Int32 TimeInterval) {

@@ -12,7 +12,7 @@ using SharedObjects.DataMgmt;
 using SharedObjects.GUI.OBD;
 using SharedObjects.Misc;
 using SharedObjects.Misc.Objects;
-using SharedObjects.Misc.XmlClass;
+using static SharedObjects.Misc.XmlClass;
 using SharedObjects.Protocol;
 using Thread = System.Threading.Thread;
 

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using SharedObjects;
 using SharedObjects.DataMgmt;
 using SharedObjects.Misc;
-using SharedObjects.Misc.XmlClass;
+using static SharedObjects.Misc.XmlClass;
 using SharedObjects.Protocol;
 using SharedObjects.Protocol.OBD;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using SharedObjects;
 using SharedObjects.GUI;
-using SharedObjects.Misc.XmlClass;
+using static SharedObjects.Misc.XmlClass;
 using SharedObjects.Protocol;
 using SharedObjects.Protocol.OBD;
 using SharedObjects.CAN.Objects;
@@ -455,7 +455,7 @@ namespace Protocol.OBD
                 else
                 {
                     iLogging.appendText(pidItem.name + ", " + sensor.name + " (" + sensor.unit + "); " +
-                        "Expecting more data than we got: expected=" + (offset + count) + ", we got=" + pidPayload.Length + "\r\n", LogType.ERROR);
+                        "Expecting more data than we got: expected=" + (offset + count) + ", we got=" + pidPayload.Length + "\r\n", LogLevel.LOG_ERROR);
                 }
             }
         }

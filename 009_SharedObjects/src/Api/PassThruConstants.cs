@@ -151,6 +151,7 @@ namespace SharedObjects.Api
 		public enum resultCode
 		{
 			ERR_SUCCESS = 0,
+			STATUS_NOERROR = ERR_SUCCESS,
 			ERR_NOT_SUPPORTED = 1,
 			ERR_INVALID_CHANNEL_ID = 2,
 			ERR_INVALID_PROTOCOL_ID = 3,

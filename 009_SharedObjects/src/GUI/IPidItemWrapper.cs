@@ -1,4 +1,4 @@
-using SharedObjects.Misc.XmlClass;
+using static SharedObjects.Misc.XmlClass;
 using System.Collections.Generic;
 
 namespace SharedObjects.GUI

@@ -8,7 +8,7 @@ using System.Drawing;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
-using XmlClass;
+using static SharedObjects.Misc.XmlClass;
 
 using SharedObjects.Api;
 
@@ -1122,7 +1122,7 @@ namespace SharedObjects.Misc
         /// <summary>
         /// Starts at startindex. A start at or past the end gives an empty string.
         /// </summary>
-        public static string arrayToString(byte[] data, uint startindex)
+        public static string arrayToString(byte[] data, uint startindex = 0)
         {
             string res = string.Empty;
             if (data != null)

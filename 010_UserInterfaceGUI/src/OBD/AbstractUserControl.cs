@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using SharedObjects;
 using SharedObjects.GUI;
 using SharedObjects.Misc;
-using SharedObjects.Misc.XmlClass;
+using static SharedObjects.Misc.XmlClass;
 using UserInterface.GUI.Objects;
 
 namespace UserInterface.GUI.OBD

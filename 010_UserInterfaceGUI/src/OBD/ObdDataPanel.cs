@@ -8,7 +8,7 @@ using System.Threading;
 using System.Windows.Forms;
 using Protocol.OBD;
 using SharedObjects.DataMgmt;
-using SharedObjects.Misc.XmlClass;
+using static SharedObjects.Misc.XmlClass;
 using SharedObjects.Misc;
 using SharedObjects;
 using SharedObjects.Protocol;

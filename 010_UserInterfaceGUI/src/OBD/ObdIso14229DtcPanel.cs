@@ -14,7 +14,7 @@ using SharedObjects.Protocol.OBD;
 using DataSource;
 using SharedObjects.Misc;
 using SharedObjects.Protocol.RawCan;
-using SharedObjects.Misc.XmlClass;
+using static SharedObjects.Misc.XmlClass;
 
 namespace UserInterface.GUI.OBD
 {

@@ -7,7 +7,7 @@ using SharedObjects.DataMgmt;
 using SharedObjects.GUI;
 using SharedObjects.Misc;
 using SharedObjects.Misc.Objects;
-using SharedObjects.Misc.XmlClass;
+using static SharedObjects.Misc.XmlClass;
 using SharedObjects.Protocol;
 using SharedObjects.Protocol.OBD;
 using UserInterface.GUI.DataPanel;

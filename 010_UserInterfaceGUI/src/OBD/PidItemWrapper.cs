@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using SharedObjects.GUI;
-using SharedObjects.Misc.XmlClass.pidgroup;
+using static SharedObjects.Misc.XmlClass.pidgroup;
 using SharedObjects.Protocol;
 
 namespace UserInterface.GUI.OBD

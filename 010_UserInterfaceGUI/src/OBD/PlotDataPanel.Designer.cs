@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using System.Diagnostics.CodeAnalysis;
 using SharedObjects.GUI;
-using SharedObjects.Misc.XmlClass;
+using static SharedObjects.Misc.XmlClass;
 using RawCan.if_peak_api;
 namespace UserInterface.GUI.OBD
 {

@@ -12,7 +12,7 @@ using SharedObjects.DataMgmt;
 using SharedObjects.GUI;
 using SharedObjects.Protocol;
 using SharedObjects.Protocol.OBD;
-using SharedObjects.Misc.XmlClass;
+using static SharedObjects.Misc.XmlClass;
 using System.Globalization;
 using System.ComponentModel;
 using RawCan.if_peak_api;

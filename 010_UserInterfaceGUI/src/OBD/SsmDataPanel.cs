@@ -11,7 +11,7 @@ using SharedObjects.DataMgmt;
 using SharedObjects.GUI;
 using SharedObjects.GUI.SSM;
 using SharedObjects.Misc;
-using SharedObjects.Misc.XmlClass;
+using static SharedObjects.Misc.XmlClass;
 using SharedObjects.Protocol;
 
 namespace UserInterface.GUI.OBD

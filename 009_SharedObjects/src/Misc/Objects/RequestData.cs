@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using SharedObjects.Protocol;
-using XmlClass.pidgroup;
+using static SharedObjects.Misc.XmlClass.pidgroup;
 
 namespace SharedObjects.Misc.Objects
 {

@@ -1,4 +1,4 @@
-using SharedObjects.Misc.XmlClass.pidgroup;
+using static SharedObjects.Misc.XmlClass.pidgroup;
 using System.Collections.Generic;
 
 namespace SharedObjects.Protocol.OBD

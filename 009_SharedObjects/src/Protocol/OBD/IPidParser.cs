@@ -1,6 +1,6 @@
 using SharedObjects.GUI;
 using SharedObjects.Misc;
-using SharedObjects.Misc.XmlClass.pidgroup;
+using static SharedObjects.Misc.XmlClass.pidgroup;
 
 namespace SharedObjects.Protocol.OBD
 {
