@@ -104,11 +104,9 @@ namespace UserInterface.GUI
         {
             if (img == null)
             {
-                if (dataFileDir == null)
-                    DataSource.DataSourceImplementation.locateDataFiles();
-
-                string thisDataFileDir = (dataFileDir != null ? dataFileDir : @"E:\VsProjects\CanApp2\CanApp\AppData\");
-                img = Image.FromFile(thisDataFileDir + imgPath);
+                string thisDataFileDir = (dataFileDir != null ? dataFileDir : DataSource.DataSourceImplementation.locateDataFiles());
+                // Image.FromFile takes no backslashes under Mono.
+                img = Image.FromFile((thisDataFileDir + imgPath).Replace('\\', System.IO.Path.DirectorySeparatorChar));
             }
         }
 
