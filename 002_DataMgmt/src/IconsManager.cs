@@ -70,7 +70,7 @@ namespace DataMgmt
         {
             // dataFileDir is joined with no separator, so it must end with a backslash. Missing or
             // unreadable files throw here.
-            Image image = Image.FromFile(dataFileDir + @"Icons\" + filename);
+            Image image = Image.FromFile((dataFileDir + @"Icons\" + filename).Replace('\\', System.IO.Path.DirectorySeparatorChar));
 
             float aspect = (float)image.Height / (float)image.Width;
             float maxWidth = 50.0f / aspect;

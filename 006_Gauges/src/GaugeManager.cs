@@ -350,8 +350,8 @@ namespace Gauges
                 {
                     // The icon file is read only on the first reading for this telltale. Later
                     // readings just flip active.
-                    Image icon = Image.FromFile(dataFileDir + @"Icons\" + 
-                        telltaleItemValue.telltaleicon);
+                    Image icon = Image.FromFile((dataFileDir + @"Icons\" + 
+                        telltaleItemValue.telltaleicon).Replace('\\', System.IO.Path.DirectorySeparatorChar));
                     Color primaryColor = Color.FromName(telltaleItemValue.primaryColor);
                     Color secondaryColor = Color.FromName(telltaleItemValue.secondaryColor);
                     Color flashColor = Color.FromName(telltaleItemValue.flashColor);
@@ -443,7 +443,7 @@ namespace Gauges
         {
             float defMaxHeight = 30;
             float defMaxWidth = 50;
-            Image image = Image.FromFile(dataFileDir + @"Icons\" + filename);
+            Image image = Image.FromFile((dataFileDir + @"Icons\" + filename).Replace('\\', System.IO.Path.DirectorySeparatorChar));
             float ratio = ((float)(image.Height)) / ((float)(image.Width));
             float height = defMaxHeight / ratio;
             float width = defMaxWidth * ratio;

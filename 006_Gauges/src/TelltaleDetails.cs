@@ -466,7 +466,7 @@ namespace Gauges
                 try {
                     // The path is plain concatenation, so dataFileDir must already end with a path
                     // separator.
-                    Image icon = Image.FromFile (this.dataFileDir + "Icons\\" + newFile);
+                    Image icon = Image.FromFile ((this.dataFileDir + "Icons\\" + newFile).Replace('\\', System.IO.Path.DirectorySeparatorChar));
                     // Resize the image to fit
                     float ratio = 0.90f;
                     int w = iconPictureBox.Height, h = iconPictureBox.Width;

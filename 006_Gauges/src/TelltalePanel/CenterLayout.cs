@@ -1,7 +1,6 @@
 using System.Windows.Forms.Layout;
 using System.Drawing;
 using System.Windows.Forms;
-using SharedObjects.General;
 
 namespace Gauges.TelltalePanel
 {

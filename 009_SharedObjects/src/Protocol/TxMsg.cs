@@ -45,7 +45,7 @@ namespace SharedObjects.Protocol
 
         public byte[] payload { get; private set; }
 
-        public TxMsg(byte[] payload)
+        public TxMsg(params byte[] payload)
         {
             this.payload = payload;
         }

@@ -386,7 +386,7 @@ namespace UserInterface.GUI.OBD {
         
         private Image getImage(string filename){
             // dataFileDir is joined without a separator, so it must end with one.
-            Image  ret    = Image.FromFile(dataFileDir + "Icons\\" + filename);
+            Image  ret    = Image.FromFile((dataFileDir + "Icons\\" + filename).Replace('\\', System.IO.Path.DirectorySeparatorChar));
             return ret;
         }
 
