@@ -43,6 +43,12 @@ namespace CanApp.Tests
             return Tuple.Create<Type, Action<Form>>(typeof(T), f => act((T)f));
         }
 
+        /// <summary>Closes the message box that is open next.</summary>
+        public static Tuple<Type, Action<Form>> okMessageBox()
+        {
+            return Tuple.Create<Type, Action<Form>>(typeof(MessageBox).Assembly.GetType("System.Windows.Forms.MessageBox+MessageBoxForm"), f => f.Close());
+        }
+
         public static bool waitFor(Func<bool> condition)
         {
             for (int i = 0; i < 250 && !condition(); i++)

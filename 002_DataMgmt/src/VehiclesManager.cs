@@ -1081,31 +1081,31 @@ namespace DataMgmt
 
         private void pidgroupDgv_CellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
         {
-            iLogging.appendText("pidgroupDgv dirty.\r\n", MessageType.DEBUG);
+            iLogging.appendText("pidgroupDgv dirty.\r\n", LogLevel.LOG_DEBUG);
             dirty = true;
         }
 
         private void vehiclesDgv_CellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
         {
-            iLogging.appendText("vehiclesDgv dirty.\r\n", MessageType.DEBUG);
+            iLogging.appendText("vehiclesDgv dirty.\r\n", LogLevel.LOG_DEBUG);
             this.dirty = true;
         }
 
         private void txaddressDgv_CellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
         {
-            iLogging.appendText("txaddressDgv dirty.\r\n", MessageType.DEBUG);
+            iLogging.appendText("txaddressDgv dirty.\r\n", LogLevel.LOG_DEBUG);
             this.dirty = true;
         }
 
         private void rxaddressDgv_CellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
         {
-            iLogging.appendText("rxaddressDgv dirty.\r\n", MessageType.DEBUG);
+            iLogging.appendText("rxaddressDgv dirty.\r\n", LogLevel.LOG_DEBUG);
             this.dirty = true;
         }
 
         private void ecusDgv_CellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
         {
-            iLogging.appendText("ecusDgv dirty.\r\n", MessageType.DEBUG);
+            iLogging.appendText("ecusDgv dirty.\r\n", LogLevel.LOG_DEBUG);
             dirty = true;
         }
 
@@ -1116,7 +1116,7 @@ namespace DataMgmt
 
         private void connectionFlagsLB_ItemCheck(object sender, ItemCheckEventArgs e)
         {
-            iLogging.appendText("connectionFlagsLB may be dirty, focus=" + this.connectionFlagsLB.Focused + ".\r\n", MessageType.DEBUG);
+            iLogging.appendText("connectionFlagsLB may be dirty, focus=" + this.connectionFlagsLB.Focused + ".\r\n", LogLevel.LOG_DEBUG);
             CheckedListBox box = sender as CheckedListBox;
             // The refresh code calls SetItemChecked on every row change, which also fires
             // ItemCheck. Requiring focus limits the dirty flag to changes the user makes.
@@ -1133,7 +1133,7 @@ namespace DataMgmt
 
         private void messageFlagsLB_ItemCheck(object sender, ItemCheckEventArgs e)
         {
-            iLogging.appendText("messageFlagsLB may be dirty, focus=" + this.messageFlagsLB.Focused + ".\r\n", MessageType.DEBUG);
+            iLogging.appendText("messageFlagsLB may be dirty, focus=" + this.messageFlagsLB.Focused + ".\r\n", LogLevel.LOG_DEBUG);
             CheckedListBox box = sender as CheckedListBox;
             if (box.Visible && box.Focused)
                 this.dirty = true;

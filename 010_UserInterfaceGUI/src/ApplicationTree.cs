@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
+using DataMgmt;
 using DataSource;
 using SharedObjects.GUI;
 using SharedObjects.Misc;
@@ -85,7 +86,14 @@ namespace UserInterface.GUI
             logCanItem.CheckedChanged += (s, e) => iLogging.logCanData(logCanItem.Checked);
             logMenu.DropDownItems.Add(logValuesItem);
             logMenu.DropDownItems.Add(logCanItem);
+            ToolStripMenuItem dataMenu = new ToolStripMenuItem("&Data");
+            dataMenu.DropDownItems.Add("&Vehicles...", null, (s, e) => editVehicles());
+            dataMenu.DropDownItems.Add("&PID Groups...", null, (s, e) => edit(new PidGroupManager(iLogging, preferencesPanel, dataSource)));
+            dataMenu.DropDownItems.Add("&Comm Speeds...", null, (s, e) => edit(new CommSpeedManager(dataSource)));
+            dataMenu.DropDownItems.Add("&Icons...", null, (s, e) => edit(new IconsManager(dataSource, dataFileDir)));
+            dataMenu.DropDownItems.Add("&OBD Codes...", null, (s, e) => edit(new ObdCodeManager(iLogging, dataSource, dataFileDir)));
             menuStrip.Items.Add(fileMenu);
+            menuStrip.Items.Add(dataMenu);
             menuStrip.Items.Add(logMenu);
 
             treeView = new TreeView();
@@ -134,6 +142,24 @@ namespace UserInterface.GUI
                 // the system's separator.
                 string fileName = Path.Combine(Path.Combine(dataFileDir.Replace('\\', Path.DirectorySeparatorChar), "Icons"), key);
                 treeView.ImageList.Images.Add(key, File.Exists(fileName) ? Image.FromFile(fileName) : new Bitmap(16, 16));
+            }
+        }
+
+        private void edit(Form editor)
+        {
+            using (editor)
+            {
+                editor.ShowDialog(this);
+            }
+        }
+
+        /// <summary>The adapters' vehicle lists are reloaded once the vehicles editor closes.</summary>
+        private void editVehicles()
+        {
+            edit(new VehiclesManager(iLogging, dataSource, dataFileDir));
+            foreach (IInterfacePanel interfacePanel in interfacePanels)
+            {
+                interfacePanel.reloadVehicles();
             }
         }
 

@@ -223,14 +223,14 @@ namespace UserInterface.GUI
                                 int iValue = parseValue(value);
                                 // "x2" pads to at least two hex digits, for example 5 gives "05"
                                 // and 300 gives "12c".
-                                iLogging.appendText("IoctlSetParameter(" + item.id + ", 0x" + iValue.ToString("x2") + ").\r\n", SharedObjects.LoggingLevel.Debug);
+                                iLogging.appendText("IoctlSetParameter(" + item.id + ", 0x" + iValue.ToString("x2") + ").\r\n", SharedObjects.LogLevel.LOG_DEBUG);
                                 // The value passed CellValidating (unless it came from
                                 // preferences), so it is expected to be non-negative before the
                                 // uint cast.
                                 SharedObjects.Api.PassThruConstants.resultCode result = passThruConnection.IoctlSetParameter(item.id, (uint)iValue);
                                 String errorMsg = string.Empty;
                                 bool cont = iLogging.errTestConnection(passThruConnection, result, out errorMsg);
-                                iLogging.appendText("IoctlSetParameter() status=" + result + ": " + errorMsg + ", cont=" + cont + ".\r\n", SharedObjects.LoggingLevel.Debug);
+                                iLogging.appendText("IoctlSetParameter() status=" + result + ": " + errorMsg + ", cont=" + cont + ".\r\n", SharedObjects.LogLevel.LOG_DEBUG);
                                 if (!cont)
                                 {
                                     System.Windows.Forms.MessageBox.Show("IoctlSetParameter(" + item.id + ", 0x" + iValue.ToString("x2") + ")\r\n" + errorMsg, "Warning", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
