@@ -5,6 +5,8 @@ using System.IO;
 using System.Windows.Forms;
 using DataMgmt;
 using DataSource;
+using DeviceApi.J2534;
+using SharedObjects.Api;
 using SharedObjects.GUI;
 using SharedObjects.Misc;
 using UserInterface.GUI.Objects;
@@ -66,6 +68,11 @@ namespace UserInterface.GUI
             firstPagePanel = new FirstPagePanel(this, dataFileDir);
             PanelTreeNode firstNode = new PanelTreeNode("Adapters", "connect_green.png", "connect_green.png", firstPagePanel);
             treeView.Nodes.Insert(0, firstNode);
+
+            foreach (IPassThru iPassThru in PassThruDevice.getInterfaces(iLogging))
+            {
+                addInterfaceNode(iPassThru.name, new InterfacePanel(this, dataSource, iLogging, iPassThru, preferencesPanel, this, hintEngine, dataFileDir));
+            }
             selectNode(firstNode);
         }
 

@@ -17,11 +17,9 @@ using Protocol.OBD;
 using Gauges;
 using UserInterface.GUI.OBD;
 using SharedObjects.DataMgmt;
+using SharedObjects;
 using SharedObjects.Misc;
 using UserInterface.GUI.Special;
-using Protocol.OBD.SSM;
-using UserInterface.GUI.OBD.SSM;
-using UserInterface.GUI.OBD.ISO14229;
 using SharedObjects.GUI.Popup;
 
 namespace UserInterface.GUI
@@ -734,7 +732,7 @@ namespace UserInterface.GUI
 
                 if (dtcNode == null)
                 {
-                    ObdDtcPanel obdDtcPanel = new ObdDtcPanel(iLogging, iPreferences, applicationTree, messagingEngine, protocol, obdcodes);
+                    ObdIso14229DtcPanel obdDtcPanel = new ObdIso14229DtcPanel(iLogging, iPreferences, applicationTree, messagingEngine, protocol, obdcodes);
                     dtcNode = new PanelTreeNode("DTC", "car_red.png", "car_red.png", obdDtcPanel);
                     obdDtcPanel.setOwningNode(dtcNode);
                     owningNode.Nodes.Add(dtcNode);

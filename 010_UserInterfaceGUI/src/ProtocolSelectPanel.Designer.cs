@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using System.Data.SqlServerCe;
 
 using SharedObjects;
 using SharedObjects.Misc;
@@ -18,22 +17,15 @@ using SharedObjects.GUI.Popup;
 
 using UserInterface.GUI.Objects;
 using UserInterface.Properties;
-using UserInterface.Dialogs;
 
 using Protocol;
-using Protocol.TextDecoder;
-using Logger.FileLogger;
 using DataSource.FileAccess;
 
-using GaugeData;
-using GaugeData.Character;
-using GaugeData.Graphic;
 
 using DataSource;
 using UserInterface;
 using UserInterface.GUI;
 
-using ExceptionHandler;
 
 namespace UserInterface.GUI
 {

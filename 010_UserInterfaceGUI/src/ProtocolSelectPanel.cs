@@ -7,7 +7,6 @@ using System.Reflection;
 using System.Threading;
 using System.Diagnostics;
 using System.Xml.Serialization;
-using System.Data.SqlServerCe;
 
 using SharedObjects;
 using SharedObjects.Misc;
@@ -21,22 +20,15 @@ using SharedObjects.GUI.Popup;
 
 using UserInterface.GUI.Objects;
 using UserInterface.Properties;
-using UserInterface.Dialogs;
 
 using Protocol;
-using Protocol.TextDecoder;
-using Logger.FileLogger;
 using DataSource.FileAccess;
 
-using GaugeData;
-using GaugeData.Character;
-using GaugeData.Graphic;
 
 using DataSource;
 using UserInterface;
 using UserInterface.GUI;
 
-using ExceptionHandler;
 
 using ecuData = SharedObjects.Misc.XmlClass.vehicle.ecuData;
 
@@ -603,15 +595,15 @@ namespace UserInterface.GUI
 
             if (protocolItemWrapper.addressData != null)
             {
-                conStat = passThruConnection.Gl_PassThruConnect((uint)protocolItemWrapper.protocol.id, protocolItemWrapper.addressData.connFlags, protocolItemWrapper.commspeed.bps);
+                conStat = passThruConnection.Gl_PassThruConnect(protocolItemWrapper.protocol.id, protocolItemWrapper.addressData.connFlags, protocolItemWrapper.commspeed.bps);
             }
-            else if (protocolItemWrapper.protocol.id == Protocols.ISO9141_2_ID || protocolItemWrapper.protocol.id == Protocols.ISO14230PS_ID)
+            else if (protocolItemWrapper.protocol.id == Protocols.ISO9141 || protocolItemWrapper.protocol.id == Protocols.ISO14230)
             {
-                conStat = passThruConnection.Gl_PassThruConnect((uint)protocolItemWrapper.protocol.id, 0x1200u, protocolItemWrapper.commspeed.bps);
+                conStat = passThruConnection.Gl_PassThruConnect(protocolItemWrapper.protocol.id, 0x1200u, protocolItemWrapper.commspeed.bps);
             }
             else
             {
-                conStat = passThruConnection.Gl_PassThruConnect((uint)protocolItemWrapper.protocol.id, 0, protocolItemWrapper.commspeed.bps);
+                conStat = passThruConnection.Gl_PassThruConnect(protocolItemWrapper.protocol.id, 0, protocolItemWrapper.commspeed.bps);
             }
 
             return conStat;
@@ -763,7 +755,7 @@ namespace UserInterface.GUI
         {
             List<ecuData> ecuList = new List<ecuData>();
             // 11-bit ISO15765 probes the fixed ids 0x00 to 0x07.
-            if (protocolItemWrapper.protocol.id == Protocols.ISO15765_ID && protocolItemWrapper.addressData.bits == 11)
+            if (protocolItemWrapper.protocol.id == Protocols.ISO15765 && protocolItemWrapper.addressData.bits == 11)
             {
                 for (int ii = 0; ii < 8; ii++)
                 {
@@ -995,15 +987,15 @@ namespace UserInterface.GUI
             IProtocolHandler protocolHandler;
             switch (protocolItemWrapper.protocol.id)
             {
-                case Protocols.J1850VPW_ID:
-                case Protocols.J1850PWM_ID:
+                case Protocols.J1850VPW:
+                case Protocols.J1850PWM:
                     protocolHandler = new Protocol_J1850(iLogging, protocolItemWrapper.protocol, messageHandler, currentSourceAddress, true, this);
                     break;
-                case Protocols.ISO9141_2_ID:
-                case Protocols.ISO14230PS_ID:
+                case Protocols.ISO9141:
+                case Protocols.ISO14230:
                     protocolHandler = new Protocol_ISO14230(iLogging, protocolItemWrapper.protocol, messageHandler, currentSourceAddress, false, this);
                     break;
-                case Protocols.ISO15765_ID:
+                case Protocols.ISO15765:
                     protocolHandler = new Protocol_ISO15765(iLogging, protocolItemWrapper.protocol, messageHandler, currentSourceAddress, false, is29bit, this);
                     break;
                 default:
@@ -1178,21 +1170,21 @@ namespace UserInterface.GUI
 
             foreach (commspeed speed in iDataSource.commspeeds)
             {
-                if (probeProtocol.id == Protocols.ISO15765_ID)
+                if (probeProtocol.id == Protocols.ISO15765)
                 {
                     if (speed.validISO15765)
                     {
                         list.Add(speed);
                     }
                 }
-                if (probeProtocol.id == Protocols.ISO9141_2_ID || probeProtocol.id == Protocols.ISO14230PS_ID)
+                if (probeProtocol.id == Protocols.ISO9141 || probeProtocol.id == Protocols.ISO14230)
                 {
                     if (speed.validISO9141)
                     {
                         list.Add(speed);
                     }
                 }
-                if (probeProtocol.id == Protocols.J1850VPW_ID || probeProtocol.id == Protocols.J1850PWM_ID)
+                if (probeProtocol.id == Protocols.J1850VPW || probeProtocol.id == Protocols.J1850PWM)
                 {
                     if (speed.validJ1850)
                     {

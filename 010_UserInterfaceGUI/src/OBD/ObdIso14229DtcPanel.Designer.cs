@@ -48,6 +48,10 @@ namespace UserInterface.GUI.OBD
             this.currentIso14229DtcsButton = new System.Windows.Forms.Button();
             this.saveDtcsButton = new System.Windows.Forms.Button();
             this.maskByteTB = new System.Windows.Forms.TextBox();
+            this.currentDtcsButton = new System.Windows.Forms.Button();
+            this.pendingDtcsButton = new System.Windows.Forms.Button();
+            this.permanentDtcsButton = new System.Windows.Forms.Button();
+            this.clearDtcsButton = new System.Windows.Forms.Button();
             ((System.ComponentModel.ISupportInitialize)(this.dtcDGV)).BeginInit();
             this.SuspendLayout();
             // 
@@ -242,10 +246,70 @@ namespace UserInterface.GUI.OBD
             this.maskByteTB.Size = new System.Drawing.Size( 100, 20 );
             this.maskByteTB.TabIndex = 20;
             // 
+            // currentDtcsButton
+            // 
+            this.currentDtcsButton.Anchor = ( (System.Windows.Forms.AnchorStyles)( ( System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right ) ) );
+            this.currentDtcsButton.Image = global::UserInterface.Properties.Resources.page_red;
+            this.currentDtcsButton.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.currentDtcsButton.Location = new System.Drawing.Point( 555, 3 );
+            this.currentDtcsButton.Name = "currentDtcsButton";
+            this.currentDtcsButton.Size = new System.Drawing.Size( 128, 23 );
+            this.currentDtcsButton.TabIndex = 21;
+            this.currentDtcsButton.Text = "Current DTCs";
+            this.currentDtcsButton.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
+            this.currentDtcsButton.UseVisualStyleBackColor = true;
+            this.currentDtcsButton.Click += new System.EventHandler( this.currentDtcsButton_Click );
+            // 
+            // pendingDtcsButton
+            // 
+            this.pendingDtcsButton.Anchor = ( (System.Windows.Forms.AnchorStyles)( ( System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right ) ) );
+            this.pendingDtcsButton.Image = global::UserInterface.Properties.Resources.page_white_error;
+            this.pendingDtcsButton.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.pendingDtcsButton.Location = new System.Drawing.Point( 555, 32 );
+            this.pendingDtcsButton.Name = "pendingDtcsButton";
+            this.pendingDtcsButton.Size = new System.Drawing.Size( 128, 23 );
+            this.pendingDtcsButton.TabIndex = 22;
+            this.pendingDtcsButton.Text = "Pending DTCs";
+            this.pendingDtcsButton.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
+            this.pendingDtcsButton.UseVisualStyleBackColor = true;
+            this.pendingDtcsButton.Click += new System.EventHandler( this.pendingDtcsButton_Click );
+            // 
+            // permanentDtcsButton
+            // 
+            this.permanentDtcsButton.Anchor = ( (System.Windows.Forms.AnchorStyles)( ( System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right ) ) );
+            this.permanentDtcsButton.Image = global::UserInterface.Properties.Resources.page_red;
+            this.permanentDtcsButton.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.permanentDtcsButton.Location = new System.Drawing.Point( 555, 61 );
+            this.permanentDtcsButton.Name = "permanentDtcsButton";
+            this.permanentDtcsButton.Size = new System.Drawing.Size( 128, 23 );
+            this.permanentDtcsButton.TabIndex = 23;
+            this.permanentDtcsButton.Text = "Permanent DTCs";
+            this.permanentDtcsButton.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
+            this.permanentDtcsButton.UseVisualStyleBackColor = true;
+            this.permanentDtcsButton.Click += new System.EventHandler( this.permanentDtcsButton_Click );
+            // 
+            // clearDtcsButton
+            // 
+            this.clearDtcsButton.Anchor = ( (System.Windows.Forms.AnchorStyles)( ( System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right ) ) );
+            this.clearDtcsButton.Image = global::UserInterface.Properties.Resources.page_white_delete;
+            this.clearDtcsButton.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.clearDtcsButton.Location = new System.Drawing.Point( 555, 90 );
+            this.clearDtcsButton.Name = "clearDtcsButton";
+            this.clearDtcsButton.Size = new System.Drawing.Size( 128, 23 );
+            this.clearDtcsButton.TabIndex = 24;
+            this.clearDtcsButton.Text = "Clear DTCs";
+            this.clearDtcsButton.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
+            this.clearDtcsButton.UseVisualStyleBackColor = true;
+            this.clearDtcsButton.Click += new System.EventHandler( this.clearDtcsButton_Click );
+            // 
             // ObdIso14229DtcPanel
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF( 6F, 13F );
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.Controls.Add( this.clearDtcsButton );
+            this.Controls.Add( this.permanentDtcsButton );
+            this.Controls.Add( this.pendingDtcsButton );
+            this.Controls.Add( this.currentDtcsButton );
             this.Controls.Add( this.maskByteTB );
             this.Controls.Add( this.manualMaskButton );
             this.Controls.Add( this.refreshButton );
@@ -289,5 +353,9 @@ namespace UserInterface.GUI.OBD
         private System.Windows.Forms.Button refreshButton;
         private System.Windows.Forms.Button manualMaskButton;
         private System.Windows.Forms.TextBox maskByteTB;
+        private System.Windows.Forms.Button currentDtcsButton;
+        private System.Windows.Forms.Button pendingDtcsButton;
+        private System.Windows.Forms.Button permanentDtcsButton;
+        private System.Windows.Forms.Button clearDtcsButton;
     }
 }

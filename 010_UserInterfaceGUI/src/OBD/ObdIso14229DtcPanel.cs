@@ -13,7 +13,6 @@ using SharedObjects.Protocol;
 using SharedObjects.Protocol.OBD;
 using DataSource;
 using SharedObjects.Misc;
-using SharedObjects.Protocol.RawCan;
 using static SharedObjects.Misc.XmlClass;
 
 namespace UserInterface.GUI.OBD
@@ -95,7 +94,7 @@ namespace UserInterface.GUI.OBD
 
         #region Construction
 
-        public ObdIso14229DtcPanel( ILogging iLogging, IPreferences iPreferences, ApplicationTree applicationTree, IMessaging iMessaging, Protocols protocol, SortedDictionary<string, string> obdcodes )
+        public ObdIso14229DtcPanel( ILogging iLogging, IPreferences iPreferences, IApplicationTree applicationTree, IMessaging iMessaging, Protocols protocol, SortedDictionary<string, string> obdcodes )
             : base( iLogging, null, applicationTree )
         {
             this.iPreferences = iPreferences;
@@ -116,12 +115,25 @@ namespace UserInterface.GUI.OBD
         #region IDataPanel Members
 
         /// <summary>
-        /// Only mode 0x59 is claimed. Every other mode returns false so another panel can handle
-        /// it. popNext is left unchanged.
+        /// Claims the DTC replies: 0x43, 0x47 and 0x4A (stored, pending and permanent OBD DTCs),
+        /// 0x44 (cleared) and 0x59 (ISO 14229). Every other mode returns false so another panel
+        /// can handle it. popNext is left unchanged.
         /// </summary>
         public bool parse( uint mode, byte[] payload, IRequestData requestData, ref bool popNext, uint srcAddress, uint detectedProtocol ) {
             bool handled = false;
 			switch (mode) {
+
+				case 0x43:
+				case 0x47:
+				case 0x4A:
+					displayDtcs(payload, srcAddress, detectedProtocol);
+					handled = true;
+					break;
+
+				case 0x44:
+					iLogging.appendText("DTCs cleared by 0x" + srcAddress.ToString("x2") + "\r\n");
+					handled = true;
+					break;
 
 				// 0x59 is the positive-response form of service 0x19 (request id + 0x40).
 				case 0x59:

@@ -10,7 +10,7 @@ using SharedObjects.Misc.Objects;
 using static SharedObjects.Misc.XmlClass;
 using SharedObjects.Protocol;
 using SharedObjects.Protocol.OBD;
-using UserInterface.GUI.DataPanel;
+using UserInterface.GUI.OBD;
 using Protocol.OBD;
 
 namespace UserInterface.GUI.OBD
@@ -34,7 +34,7 @@ namespace UserInterface.GUI.OBD
 		private void InitializeComponent() 
 		{
 			this.refreshButton = new System.Windows.Forms.Button();
-			this.obdDataPanel1 = new UserInterface.GUI.DataPanel.ObdDataPanel();
+			this.obdDataPanel1 = new UserInterface.GUI.OBD.ObdDataPanel();
 			this.SuspendLayout();
 			// 
 			// refreshButton
@@ -597,7 +597,7 @@ namespace UserInterface.GUI.OBD
 		private void genericHandler( uint srcAddress, byte[] pidPayload )
 		{
 			byte[] payload = pidPayload;
-			ObdDataPanel dataPanel = getDataPanelByAddress( srcAddress, -1 );
+			var dataPanel = getDataPanelByAddress( srcAddress, -1 );
 			// A test record needs 9 bytes: mode, pid, unit id and three 16-bit values. Shorter
 			// payloads produce nothing.
 			if( payload.Length >= 9 )

@@ -7,7 +7,6 @@ using System.Windows.Forms.DataVisualization.Charting;
 using System.Diagnostics.CodeAnalysis;
 using SharedObjects.GUI;
 using static SharedObjects.Misc.XmlClass;
-using RawCan.if_peak_api;
 namespace UserInterface.GUI.OBD
 {
 	public partial class PlotDataPanel
