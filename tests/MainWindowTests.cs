@@ -53,11 +53,17 @@ namespace CanApp.Tests
             using (var app = start(out dataDir))
             {
                 var tree = find<TreeView>(app);
-                Assert.Equal(new[] { "Adapters", "Preferences" }, tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                Assert.Equal(new[] { "Adapters", "Serial Port device LORBETOR4000 and Compatible.", "Serial Port device ELM and Compatible.", "Preferences" },
+                    tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
                 var firstPage = (FirstPagePanel)((PanelTreeNode)tree.Nodes[0]).userControl;
                 Assert.Same(tree.Nodes[0], tree.SelectedNode);
-                Assert.Equal(12, find<FlowLayoutPanel>(firstPage).Controls.OfType<Button>().Count());
-                Assert.IsType<PreferencesPanel>(((PanelTreeNode)tree.Nodes[1]).userControl);
+                var buttons = find<FlowLayoutPanel>(firstPage).Controls.OfType<Button>().ToList();
+                Assert.Equal(12, buttons.Count);
+                // The adapters found are registered on the first page: their buttons turn green.
+                Assert.Equal(System.Drawing.Color.Green, buttons.Single(b => b.Name == "ElmScan5BT").BackColor);
+                Assert.NotEqual(System.Drawing.Color.Green, buttons.Single(b => b.Name == "Tactrix20BT").BackColor);
+                Assert.IsType<InterfacePanel>(((PanelTreeNode)tree.Nodes[2]).userControl);
+                Assert.IsType<PreferencesPanel>(((PanelTreeNode)tree.Nodes[3]).userControl);
                 Assert.Equal(dataDir, app.dataFileDir.Replace('\\', '/'));
                 Assert.True(app.dataSource.vehicles.Count >= 2);
             }
@@ -112,7 +118,7 @@ namespace CanApp.Tests
                 File.WriteAllText(dataDir + "Texts/Hint_UserControl.rtf", @"{\rtf1\ansi A hint.\par}");
                 var panel = new UserControl();
                 app.Controls.Add(panel);
-                var advancedMode = find<CheckBox>((Control)((PanelTreeNode)find<TreeView>(app).Nodes[1]).userControl, "advancedModeCB");
+                var advancedMode = find<CheckBox>((Control)((PanelTreeNode)find<TreeView>(app).Nodes.Cast<TreeNode>().Last()).userControl, "advancedModeCB");
 
                 app.hintEngine.showHints(panel);
                 Assert.Single(Application.OpenForms.OfType<SpeakBalloon>());
