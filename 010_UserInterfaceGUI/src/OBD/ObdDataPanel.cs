@@ -376,7 +376,8 @@ namespace UserInterface.GUI.OBD {
             DataGridViewColumn col = new DataGridViewCheckBoxColumn();
             col.Width                   = 60;
             col.HeaderText              = header;
-            col.ReadOnly                = true;
+            // Not read-only as a column: displayFields sets every cell's ReadOnly, and Mono's
+            // grid keeps cells of a read-only column from being edited whatever their own setting.
             col.Name                    = name;
             col.Visible                 = true;
             col.SortMode                = DataGridViewColumnSortMode.Automatic;
@@ -503,6 +504,9 @@ namespace UserInterface.GUI.OBD {
         
         private void calcColumnSize(){
             int     w       = dataGridView1.Width - 60; // 60 is the width of the odd right side column with the sizing handle
+            // The grid's own collection: under Mono the grid is resized during InitializeComponent,
+            // before the constructor sets cols.
+            DataGridViewColumnCollection cols = dataGridView1.Columns;
             
             foreach(DataGridViewColumn col in cols){
                 if(col.Visible){

@@ -218,6 +218,9 @@ namespace UserInterface.GUI.OBD.Data
                 int dataWidth = width - descriptionWidth;
                 descriptionWidth = descriptionWidth < 100 ? 100 : descriptionWidth;
                 dataWidth = dataWidth < 100 ? 100 : dataWidth;
+                // The grid's own collection: under Mono the grid is resized during
+                // InitializeComponent, before the constructor sets cols.
+                DataGridViewColumnCollection cols = this.simpleDataDgv1.Columns;
                 cols["description"].Width = descriptionWidth;
                 cols["data"].Width = dataWidth;
             }
