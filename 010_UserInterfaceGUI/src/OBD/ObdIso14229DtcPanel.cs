@@ -339,7 +339,10 @@ namespace UserInterface.GUI.OBD
         }
 
         private void currentDtcsButton_Click( object sender, System.EventArgs e ) {
-            init();
+            dtcNum = 0;
+            dtcDGV.Rows.Clear();
+            iMessaging.queueMsg( null, new TxMsg( TxMsg.GET_DTCS ) );
+            iMessaging.sendMsg();
         }
 
         private void pendingDtcsButton_Click( object sender, System.EventArgs e ) {
