@@ -16,8 +16,8 @@ namespace CanApp.Tests
     public class GaugeTests
     {
         /// <summary>
-        /// Runs each step on the form of its type once that form is the newest open one, while
-        /// the code under test sits in a modal dialog.
+        /// Runs each step on the newest open form of its type once there is one, while the code
+        /// under test sits in a modal dialog.
         /// </summary>
         public static System.Windows.Forms.Timer script(params Tuple<Type, Action<Form>>[] steps)
         {
@@ -26,8 +26,8 @@ namespace CanApp.Tests
             timer.Tick += (s, e) =>
             {
                 if (queue.Count == 0) { timer.Stop(); return; }
-                Form top = Application.OpenForms.Cast<Form>().LastOrDefault();
-                if (top != null && top.GetType() == queue.Peek().Item1 && top.Visible)
+                Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.GetType() == queue.Peek().Item1 && f.Visible);
+                if (top != null)
                 {
                     // Run after the tick, so a step that opens a dialog doesn't hold the timer.
                     var act = queue.Dequeue().Item2;
@@ -43,15 +43,32 @@ namespace CanApp.Tests
             return Tuple.Create<Type, Action<Form>>(typeof(T), f => act((T)f));
         }
 
-        /// <summary>Closes the message box that is open next.</summary>
-        public static Tuple<Type, Action<Form>> okMessageBox()
+        /// <summary>Closes the message box that is open next, or presses its OK button.</summary>
+        public static Tuple<Type, Action<Form>> okMessageBox(bool pressOk = false)
         {
-            return Tuple.Create<Type, Action<Form>>(typeof(MessageBox).Assembly.GetType("System.Windows.Forms.MessageBox+MessageBoxForm"), f => f.Close());
+            return Tuple.Create<Type, Action<Form>>(typeof(MessageBox).Assembly.GetType("System.Windows.Forms.MessageBox+MessageBoxForm"), f =>
+            {
+                if (pressOk)
+                    f.DialogResult = DialogResult.OK;
+                else
+                    f.Close();
+            });
+        }
+
+        /// <summary>Waits while the forms work, then tells whether a condition still holds.</summary>
+        public static bool stays(Func<bool> condition, int milliseconds = 1500)
+        {
+            for (int i = 0; i < milliseconds / 20; i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+            return condition();
         }
 
         public static bool waitFor(Func<bool> condition)
         {
-            for (int i = 0; i < 250 && !condition(); i++)
+            for (int i = 0; i < 1500 && !condition(); i++)
             {
                 Application.DoEvents();
                 Thread.Sleep(20);

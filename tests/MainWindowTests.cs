@@ -22,7 +22,7 @@ namespace CanApp.Tests
         /// Puts a copy of AppData where locateDataFiles looks first (under %ALLUSERSPROFILE%), so
         /// the start finds it without its info box, and starts the main window.
         /// </summary>
-        public static ApplicationTree start(out string dataDir)
+        public static ApplicationTree start(out string dataDir, params string[] preferences)
         {
             string profile = Path.Combine(Path.GetTempPath(), "canapp-profile-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("ALLUSERSPROFILE", profile);
@@ -30,6 +30,10 @@ namespace CanApp.Tests
             string copy = TestData.copy();
             Directory.CreateDirectory(Path.GetDirectoryName(dataDir.TrimEnd('/')));
             Directory.Move(copy, dataDir);
+            // name, value pairs added to the copy's preferences
+            for (int i = 0; i + 1 < preferences.Length; i += 2)
+                File.WriteAllText(dataDir + "preferences.xml", File.ReadAllText(dataDir + "preferences.xml").Replace("</ArrayOfPreference>",
+                    "<preference><name>" + preferences[i] + "</name><value>" + preferences[i + 1] + "</value></preference></ArrayOfPreference>"));
             return new ApplicationTree();
         }
 
