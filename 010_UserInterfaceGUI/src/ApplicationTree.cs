@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using DataMgmt;
 using DataSource;
 using DeviceApi.J2534;
+using DynamicApiLoading.Api.Dynamic.J2534;
 using SharedObjects.Api;
 using SharedObjects.GUI;
 using SharedObjects.Misc;
@@ -29,6 +30,12 @@ namespace UserInterface.GUI
         };
 
         private readonly long startTicks = DateTime.Now.Ticks;
+
+        /// <summary>
+        /// The J2534 driver libraries added to PassThruDevice's interfaces; that list lives as long
+        /// as the process, so each driver is added once.
+        /// </summary>
+        private static readonly HashSet<string> dynamicLibraries = new HashSet<string>();
 
         private TreeView treeView;
         private Panel contentPanel;
@@ -69,11 +76,31 @@ namespace UserInterface.GUI
             PanelTreeNode firstNode = new PanelTreeNode("Adapters", "connect_green.png", "connect_green.png", firstPagePanel);
             treeView.Nodes.Insert(0, firstNode);
 
+            addDynamicInterfaces();
             foreach (IPassThru iPassThru in PassThruDevice.getInterfaces(iLogging))
             {
                 addInterfaceNode(iPassThru.name, new InterfacePanel(this, dataSource, iLogging, iPassThru, preferencesPanel, this, hintEngine, dataFileDir));
             }
             selectNode(firstNode);
+        }
+
+        /// <summary>Adds the J2534 adapters installed on this machine whose driver loads.</summary>
+        private void addDynamicInterfaces()
+        {
+            foreach (DynamicAdapter adapter in DynamicAdapter.findAdapters())
+            {
+                if (dynamicLibraries.Contains(adapter.FunctionLibrary))
+                    continue;
+                try
+                {
+                    PassThruDevice.addDynamicInterface(new DynPassthru(adapter));
+                    dynamicLibraries.Add(adapter.FunctionLibrary);
+                }
+                catch (DllNotFoundException e)
+                {
+                    iLogging.appendTextLn("No driver for " + adapter.Vendor + " " + adapter.Name + ": " + e.Message);
+                }
+            }
         }
 
         private void buildWindow()

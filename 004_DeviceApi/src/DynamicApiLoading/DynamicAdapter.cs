@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+using Microsoft.Win32;
+
+namespace DynamicApiLoading.Api.Dynamic.J2534
+{
+    /// <summary>
+    /// A J2534 pass-thru adapter installed on this machine, as registered the J2534 way: one key
+    /// under HKLM\SOFTWARE\PassThruSupport.04.04 for each adapter, with its Vendor, Name and
+    /// FunctionLibrary, and a DWORD value for each protocol it supports (non-zero: supported).
+    /// </summary>
+    public class DynamicAdapter
+    {
+        public const string REGISTRY_KEY = @"SOFTWARE\PassThruSupport.04.04";
+
+        private static readonly string[] notProtocols = { "Vendor", "Name", "FunctionLibrary", "ConfigApplication" };
+
+        public string Vendor { get; private set; }
+        public string Name { get; private set; }
+        public string FunctionLibrary { get; private set; }
+        /// <summary>The names of the protocols the adapter supports, such as ISO15765.</summary>
+        public IList<string> protocols { get; private set; }
+
+        public DynamicAdapter(string vendor, string name, string functionLibrary, IList<string> protocols)
+        {
+            Vendor = vendor;
+            Name = name;
+            FunctionLibrary = functionLibrary;
+            this.protocols = protocols;
+        }
+
+        /// <summary>The adapters registered on this machine; keys without a FunctionLibrary are skipped.</summary>
+        public static IList<DynamicAdapter> findAdapters()
+        {
+            List<DynamicAdapter> adapters = new List<DynamicAdapter>();
+            using (RegistryKey root = Registry.LocalMachine.OpenSubKey(REGISTRY_KEY))
+            {
+                if (root == null)
+                    return adapters;
+                foreach (string keyName in root.GetSubKeyNames())
+                {
+                    using (RegistryKey key = root.OpenSubKey(keyName))
+                    {
+                        string library = key.GetValue("FunctionLibrary") as string;
+                        if (string.IsNullOrEmpty(library))
+                            continue;
+                        List<string> protocols = new List<string>();
+                        foreach (string valueName in key.GetValueNames())
+                        {
+                            if (System.Array.IndexOf(notProtocols, valueName) < 0 && key.GetValue(valueName) is int && (int)key.GetValue(valueName) != 0)
+                                protocols.Add(valueName);
+                        }
+                        adapters.Add(new DynamicAdapter(key.GetValue("Vendor") as string, key.GetValue("Name") as string ?? keyName, library, protocols));
+                    }
+                }
+            }
+            return adapters;
+        }
+    }
+}
