@@ -57,8 +57,12 @@ namespace CanApp.Tests
             using (var app = start(out dataDir))
             {
                 var tree = find<TreeView>(app);
-                Assert.Equal(new[] { "Adapters", "Serial Port device LORBETOR4000 and Compatible.", "Serial Port device ELM and Compatible.", "Preferences" },
-                    tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                // The adapters found sit between the first page and the preferences.
+                var nodes = tree.Nodes.Cast<TreeNode>().Select(n => n.Text).ToList();
+                Assert.Equal("Adapters", nodes.First());
+                Assert.Equal("Preferences", nodes.Last());
+                Assert.Contains("Serial Port device LORBETOR4000 and Compatible.", nodes);
+                Assert.Contains("Serial Port device ELM and Compatible.", nodes);
                 var firstPage = (FirstPagePanel)((PanelTreeNode)tree.Nodes[0]).userControl;
                 Assert.Same(tree.Nodes[0], tree.SelectedNode);
                 var buttons = find<FlowLayoutPanel>(firstPage).Controls.OfType<Button>().ToList();
@@ -66,8 +70,8 @@ namespace CanApp.Tests
                 // The adapters found are registered on the first page: their buttons turn green.
                 Assert.Equal(System.Drawing.Color.Green, buttons.Single(b => b.Name == "ElmScan5BT").BackColor);
                 Assert.NotEqual(System.Drawing.Color.Green, buttons.Single(b => b.Name == "Tactrix20BT").BackColor);
-                Assert.IsType<InterfacePanel>(((PanelTreeNode)tree.Nodes[2]).userControl);
-                Assert.IsType<PreferencesPanel>(((PanelTreeNode)tree.Nodes[3]).userControl);
+                Assert.IsType<InterfacePanel>(((PanelTreeNode)tree.Nodes[nodes.IndexOf("Serial Port device ELM and Compatible.")]).userControl);
+                Assert.IsType<PreferencesPanel>(((PanelTreeNode)tree.Nodes[nodes.Count - 1]).userControl);
                 Assert.Equal(dataDir, app.dataFileDir.Replace('\\', '/'));
                 Assert.True(app.dataSource.vehicles.Count >= 2);
             }

@@ -1,0 +1,120 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using DeviceApi.J2534;
+using DynamicApiLoading.Api.Dynamic.J2534;
+using SharedObjects.Api;
+using UserInterface.GUI;
+using UserInterface.GUI.OBD;
+using UserInterface.GUI.Objects;
+using Xunit;
+using static CanApp.Tests.GaugeTests;
+using static CanApp.Tests.MainWindowTests;
+
+namespace CanApp.Tests
+{
+    /// <summary>
+    /// The J2534 driver stand-in registered as an installed adapter (stubs/j2534/register, as the
+    /// README says), answering from a copy of the example vehicle; removed again at the end.
+    /// </summary>
+    public sealed class RegisteredDriver : IDisposable
+    {
+        public readonly string ecuFile = Path.GetTempFileName();
+
+        public RegisteredDriver()
+        {
+            File.Copy(Path.Combine(SerialStandIn.repo(), "stubs/ecu/vehicle.txt"), ecuFile, true);
+            Environment.SetEnvironmentVariable("J2534_ECU_FILE", ecuFile);
+            register("");
+        }
+
+        private static void register(string args)
+        {
+            using (Process p = Process.Start(new ProcessStartInfo(Path.Combine(SerialStandIn.repo(), "stubs/j2534/register"), args) { UseShellExecute = false }))
+                p.WaitForExit();
+        }
+
+        public void Dispose()
+        {
+            register("-u");
+        }
+    }
+
+    [Collection("UI")]
+    public class J2534Tests
+    {
+        [Fact]
+        public unsafe void The_registered_driver_is_found_and_opened_and_unregistered_it_is_gone()
+        {
+            using (new RegisteredDriver())
+            {
+                DynamicAdapter adapter = DynamicAdapter.findAdapters().Single(a => a.Name == "J2534 stand-in");
+                Assert.Equal("CanApp", adapter.Vendor);
+                Assert.Equal(new[] { "CAN", "ISO15765" }, adapter.protocols.OrderBy(p => p));
+                var passThru = new DynPassthru(adapter);
+                Assert.Equal("CanApp J2534 stand-in", passThru.name);
+                Assert.Equal(new[] { "CAN", "ISO15765" }, passThru.getProtocols().Select(p => p.name).OrderBy(n => n));
+
+                var device = new PassThruDevice(new TestLogging(), passThru);
+                Assert.Equal(PassThruConstants.resultCode.STATUS_NOERROR, device.Gl_PassThruOpen());
+                var connection = new PassThruConnection(device);
+                uint volts;
+                Assert.Equal(PassThruConstants.resultCode.ERR_INVALID_PROTOCOL_ID, connection.Gl_PassThruConnect(3, 0, 10400));
+                Assert.Equal(PassThruConstants.resultCode.STATUS_NOERROR, connection.Gl_PassThruConnect(6, 0, 500000));
+                Assert.Equal(PassThruConstants.resultCode.STATUS_NOERROR, connection.IoctlReadVbatt(out volts));
+                Assert.Equal(12600u, volts);
+                Assert.Equal(PassThruConstants.resultCode.STATUS_NOERROR, connection.Gl_PassThruDisconnect());
+                Assert.Equal(PassThruConstants.resultCode.STATUS_NOERROR, device.Gl_PassThruClose());
+            }
+            Assert.DoesNotContain(DynamicAdapter.findAdapters(), a => a.Name == "J2534 stand-in");
+        }
+
+        [Fact]
+        public void Detect_then_quick_open_reads_a_pid_and_the_flags_tabs_give_the_checked_bits()
+        {
+            using (new RegisteredDriver())
+            using (var app = start(out string dataDir, "advancedMode", "1"))
+            {
+                app.Show();
+                TreeNode node = find<TreeView>(app).Nodes.Cast<TreeNode>().Single(n => n.Text == "CanApp J2534 stand-in");
+                app.selectNode(node);
+                Control adapter = ((PanelTreeNode)node).userControl;
+                find<Button>(adapter, "openBT").PerformClick();
+                find<Button>(adapter, "detectButton").PerformClick();
+                Assert.True(waitFor(() => find<Button>(adapter, "detectButton").Enabled), "detection ends");
+                Assert.Contains("Matched Protocol = 'ISO15765'", app.Controls.Cast<Control>().Select(c => allText(c)).Aggregate((a, b) => a + b));
+                find<Button>(adapter, "closeBT").PerformClick();
+
+                find<Button>(adapter, "quickOpenBT").PerformClick();
+                Assert.True(waitFor(() => node.Nodes.Count == 1 && node.Nodes[0].Nodes.Count >= 3), "the connection's OBD views");
+                var current = (CurrentDataPanel)((PanelTreeNode)node.Nodes[0].Nodes[0]).userControl;
+                SerialConnection.select(current.obdDataPanel, "0x01", "-", "Engine RPM");
+                SerialConnection.button(current, "Get Data").PerformClick();
+                var table = SerialConnection.ecuTable(current);
+                Assert.True(waitFor(() => SerialConnection.value(table, "Engine RPM: RPM") == "1726"));
+
+                // The connection's flag tabs: the adapter's defaults and the vehicle's flags are checked.
+                var connection = ((PanelTreeNode)node.Nodes[0]).userControl;
+                var connFlags = find<ConnectionFlags>(connection, "connectionFlags");
+                var msgFlags = find<MessageFlags>(connection, "messageFlags");
+                Assert.Equal(0x10000800u, connFlags.flags);
+                Assert.Equal(0x40u, msgFlags.flags);
+                var list = find<CheckedListBox>(msgFlags);
+                list.SetItemChecked(list.Items.Cast<SharedObjects.Api.CanFlags>().ToList().FindIndex(f => f.name == "ISO15765_ADDR_TYPE"), true);
+                Assert.Equal(0xC0u, msgFlags.flags);
+                var ecus = find<Ecus>(connection, "ecus");
+                Assert.Equal(new[] { "0x7E8" }, ecus.allEcus.Select(e => e.id));
+                Assert.Empty(ecus.selectedEcus);
+                find<CheckedListBox>(ecus).SetItemChecked(0, true);
+                Assert.Equal("Engine", ecus.selectedEcus.Single().name);
+            }
+        }
+
+        private static string allText(Control c)
+        {
+            return (c is TextBox ? c.Text : "") + string.Concat(c.Controls.Cast<Control>().Select(allText));
+        }
+    }
+}
