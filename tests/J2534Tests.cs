@@ -26,7 +26,7 @@ namespace CanApp.Tests
         public RegisteredDriver()
         {
             File.Copy(Path.Combine(SerialStandIn.repo(), "stubs/ecu/vehicle.txt"), ecuFile, true);
-            Environment.SetEnvironmentVariable("J2534_ECU_FILE", ecuFile);
+            Environment.SetEnvironmentVariable("ECU_FILE", ecuFile);
             register("");
         }
 

@@ -36,6 +36,7 @@ namespace UserInterface.GUI
         /// as the process, so each driver is added once.
         /// </summary>
         private static readonly HashSet<string> dynamicLibraries = new HashSet<string>();
+        private static bool vectorAdded;
 
         private TreeView treeView;
         private Panel contentPanel;
@@ -84,7 +85,10 @@ namespace UserInterface.GUI
             selectNode(firstNode);
         }
 
-        /// <summary>Adds the J2534 adapters installed on this machine whose driver loads.</summary>
+        /// <summary>
+        /// Adds the J2534 adapters installed on this machine whose driver loads, and the Vector
+        /// CAN case when its driver answers.
+        /// </summary>
         private void addDynamicInterfaces()
         {
             foreach (DynamicAdapter adapter in DynamicAdapter.findAdapters())
@@ -99,6 +103,18 @@ namespace UserInterface.GUI
                 catch (DllNotFoundException e)
                 {
                     iLogging.appendTextLn("No driver for " + adapter.Vendor + " " + adapter.Name + ": " + e.Message);
+                }
+            }
+            if (!vectorAdded)
+            {
+                try
+                {
+                    PassThruDevice.addDynamicInterface(new VectorPassthru(iLogging, preferencesPanel));
+                    vectorAdded = true;
+                }
+                catch (Exception e)
+                {
+                    iLogging.appendTextLn("No Vector CAN case: " + e.Message);
                 }
             }
         }

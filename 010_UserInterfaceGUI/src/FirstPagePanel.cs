@@ -263,7 +263,7 @@ namespace UserInterface.GUI
             // 
             // CanCaseBT
             // 
-            this.CanCaseBT.AccessibleName = "CanCase";
+            this.CanCaseBT.AccessibleName = "CanCase,CANEmul";
             this.CanCaseBT.Font = new System.Drawing.Font("Arial Black", 12F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.CanCaseBT.ForeColor = System.Drawing.SystemColors.ActiveCaptionText;
             this.CanCaseBT.Image = global::UserInterface.Properties.Resources.CanCase;

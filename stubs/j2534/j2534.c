@@ -3,7 +3,7 @@
  * Its channels carry messages to and from the simulated vehicle (stubs/ecu): on ISO15765 a
  * message is a whole request or reply (4-byte CAN id, then the data); on CAN it is one frame,
  * ISO-TP framed by the ECU side. Received messages pass the channel's filters (pass and flow
- * control filters: id & mask == pattern). The ECU file is named by J2534_ECU_FILE (default
+ * control filters: id & mask == pattern). The ECU file is named by ECU_FILE (default
  * vehicle.txt in the working directory).
  */
 #include "../ecu/ecu.h"
@@ -149,7 +149,7 @@ int PassThruOpen(void *name, uint32_t *device)
     if (device_open) {
         result = fail(ERR_DEVICE_IN_USE, "Device in use");
     } else {
-        const char *file = getenv("J2534_ECU_FILE");
+        const char *file = getenv("ECU_FILE");
         if (ecu_open(file ? file : "vehicle.txt") != 0)
             result = fail(ERR_DEVICE_NOT_CONNECTED, "No vehicle file");
         else {
