@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using SharedObjects.DataMgmt;
+using SharedObjects.GUI;
 using pidgroup = SharedObjects.Misc.XmlClass.vehicle.pidgroup;
 
 namespace DataMgmt
@@ -11,7 +12,7 @@ namespace DataMgmt
     /// its id, mode and the number of PIDs the data source has for it. selectedItem is the
     /// picked reference, or null.
     /// </summary>
-    public class PidgroupSelector : Form
+    public class PidgroupSelector : SelectorForm
     {
         private ListView listView;
 
@@ -19,11 +20,7 @@ namespace DataMgmt
 
         public PidgroupSelector(IDataSource iDataSource, List<pidgroup> pidgroups, pidgroup current)
         {
-            Text = "Select PID group";
-            ClientSize = new Size(460, 300);
-            StartPosition = FormStartPosition.CenterParent;
             listView = new ListView();
-            listView.Dock = DockStyle.Fill;
             listView.View = View.Details;
             listView.FullRowSelect = true;
             listView.MultiSelect = false;
@@ -45,17 +42,13 @@ namespace DataMgmt
                 item.Selected = current != null && current.id == group.id && current.mode_int == group.mode_int;
                 listView.Items.Add(item);
             }
-            listView.DoubleClick += (s, e) => { DialogResult = DialogResult.OK; };
+            layout("Select PID group", new Size(460, 300), listView);
+        }
 
-            Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Bottom };
-            Controls.Add(listView);
-            Controls.Add(ok);
-            AcceptButton = ok;
-            FormClosing += (s, e) =>
-            {
-                if (DialogResult == DialogResult.OK && listView.SelectedItems.Count > 0)
-                    selectedItem = (pidgroup)listView.SelectedItems[0].Tag;
-            };
+        protected override void takeSelection()
+        {
+            if (listView.SelectedItems.Count > 0)
+                selectedItem = (pidgroup)listView.SelectedItems[0].Tag;
         }
     }
 }

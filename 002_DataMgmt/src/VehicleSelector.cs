@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
+using SharedObjects.GUI;
 using vehicle = SharedObjects.Misc.XmlClass.vehicle;
 
 namespace DataMgmt
@@ -8,7 +9,7 @@ namespace DataMgmt
     /// <summary>
     /// Picks one vehicle of a list; vehicle is the picked one, or null.
     /// </summary>
-    public class VehicleSelector : Form
+    public class VehicleSelector : SelectorForm
     {
         private ListBox listBox;
 
@@ -16,25 +17,16 @@ namespace DataMgmt
 
         public VehicleSelector(IList<vehicle> vehicles)
         {
-            Text = "Select vehicle";
-            ClientSize = new Size(360, 260);
-            StartPosition = FormStartPosition.CenterParent;
             listBox = new ListBox();
-            listBox.Dock = DockStyle.Fill;
             listBox.DisplayMember = "name";
             foreach (vehicle v in vehicles)
                 listBox.Items.Add(v);
-            listBox.DoubleClick += (s, e) => { DialogResult = DialogResult.OK; };
+            layout("Select vehicle", new Size(360, 260), listBox);
+        }
 
-            Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Bottom };
-            Controls.Add(listBox);
-            Controls.Add(ok);
-            AcceptButton = ok;
-            FormClosing += (s, e) =>
-            {
-                if (DialogResult == DialogResult.OK)
-                    vehicle = (vehicle)listBox.SelectedItem;
-            };
+        protected override void takeSelection()
+        {
+            vehicle = (vehicle)listBox.SelectedItem;
         }
     }
 }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
+using SharedObjects.GUI;
 
 namespace Gauges
 {
@@ -8,7 +9,7 @@ namespace Gauges
     /// Picks one of the gauge window's eight places; places used by other items are marked.
     /// selectedItem is null until one is picked.
     /// </summary>
-    public class GaugeSelector : Form
+    public class GaugeSelector : SelectorForm
     {
         public const uint PLACES = 8;
 
@@ -30,28 +31,20 @@ namespace Gauges
 
         protected GaugeSelector(string title, string itemText, uint current, uint[] usedItems)
         {
-            Text = title;
-            ClientSize = new Size(240, 230);
-            StartPosition = FormStartPosition.CenterParent;
             listBox = new ListBox();
-            listBox.Dock = DockStyle.Fill;
             foreach (uint i in allGauges())
             {
                 bool used = System.Array.IndexOf(usedItems, i) >= 0 && i != current;
                 listBox.Items.Add(itemText + i + (used ? " (in use)" : string.Empty));
             }
             listBox.SelectedIndex = current < PLACES ? (int)current : -1;
-            listBox.DoubleClick += (s, e) => { DialogResult = DialogResult.OK; };
+            layout(title, new Size(240, 230), listBox);
+        }
 
-            Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Bottom };
-            Controls.Add(listBox);
-            Controls.Add(ok);
-            AcceptButton = ok;
-            FormClosing += (s, e) =>
-            {
-                if (DialogResult == DialogResult.OK && listBox.SelectedIndex >= 0)
-                    selectedItem = (uint)listBox.SelectedIndex;
-            };
+        protected override void takeSelection()
+        {
+            if (listBox.SelectedIndex >= 0)
+                selectedItem = (uint)listBox.SelectedIndex;
         }
     }
 

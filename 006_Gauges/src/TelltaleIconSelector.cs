@@ -3,6 +3,7 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using SharedObjects.DataMgmt;
+using SharedObjects.GUI;
 using static SharedObjects.Misc.XmlClass;
 
 namespace Gauges
@@ -12,7 +13,7 @@ namespace Gauges
     /// description of an icon listed in icons.xml is shown beside its file name. selectedIcon
     /// is the picked file name, or null.
     /// </summary>
-    public class TelltaleIconSelector : Form
+    public class TelltaleIconSelector : SelectorForm
     {
         private ListView listView;
 
@@ -20,11 +21,7 @@ namespace Gauges
 
         public TelltaleIconSelector(string dataFileDir, IDataSource iDataSource, string currentIcon)
         {
-            Text = "Select icon";
-            ClientSize = new Size(420, 320);
-            StartPosition = FormStartPosition.CenterParent;
             listView = new ListView();
-            listView.Dock = DockStyle.Fill;
             listView.MultiSelect = false;
             listView.LargeImageList = new ImageList { ImageSize = new Size(32, 32), ColorDepth = ColorDepth.Depth32Bit };
 
@@ -45,17 +42,13 @@ namespace Gauges
                 ListViewItem item = listView.Items.Add(name, text, name);
                 item.Selected = name == currentIcon;
             }
-            listView.DoubleClick += (s, e) => { DialogResult = DialogResult.OK; };
+            layout("Select icon", new Size(420, 320), listView);
+        }
 
-            Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Bottom };
-            Controls.Add(listView);
-            Controls.Add(ok);
-            AcceptButton = ok;
-            FormClosing += (s, e) =>
-            {
-                if (DialogResult == DialogResult.OK && listView.SelectedItems.Count > 0)
-                    selectedIcon = listView.SelectedItems[0].Name;
-            };
+        protected override void takeSelection()
+        {
+            if (listView.SelectedItems.Count > 0)
+                selectedIcon = listView.SelectedItems[0].Name;
         }
     }
 }
