@@ -227,6 +227,13 @@ namespace SharedObjects.CAN.Objects
 		protected virtual void Dispose( bool disposing )
 		{
 			doRun = false;
+			// Woken, the idle thread sees doRun cleared and ends by itself; Mono may crash when a
+			// thread waiting on a monitor is aborted.
+			lock( sendQueue )
+			{
+				Monitor.PulseAll( sendQueue );
+			}
+			sendThread.Join( 500 );
 			sendThread.Abort();
 			sendThread.Interrupt();
 		}
