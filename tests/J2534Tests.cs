@@ -87,6 +87,8 @@ namespace CanApp.Tests
                 Assert.Contains("Matched Protocol = 'ISO15765'", app.Controls.Cast<Control>().Select(c => allText(c)).Aggregate((a, b) => a + b));
                 find<Button>(adapter, "closeBT").PerformClick();
 
+                // Developer mode offers the PID browser on the connection.
+                find<CheckBox>((Control)((PanelTreeNode)find<TreeView>(app).Nodes.Cast<TreeNode>().Last()).userControl, "developerModeCB").Checked = true;
                 find<Button>(adapter, "quickOpenBT").PerformClick();
                 Assert.True(waitFor(() => node.Nodes.Count == 1 && node.Nodes[0].Nodes.Count >= 3), "the connection's OBD views");
                 var current = (CurrentDataPanel)((PanelTreeNode)node.Nodes[0].Nodes[0]).userControl;
@@ -97,6 +99,15 @@ namespace CanApp.Tests
 
                 // The connection's flag tabs: the adapter's defaults and the vehicle's flags are checked.
                 var connection = ((PanelTreeNode)node.Nodes[0]).userControl;
+
+                find<Button>(connection, "probePidsButton").PerformClick();
+                var browser = (ProbePidsPanel)((PanelTreeNode)node.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "Browse Pids")).userControl;
+                SerialConnection.button(browser, "Probe").PerformClick();
+                var found = find<DataGridView>(browser);
+                Assert.True(waitFor(() => found.Rows.Count == 9));
+                Assert.Equal(new[] { "0x01", "0x04", "0x05", "0x0B", "0x0C", "0x0D", "0x0F", "0x10", "0x11" }, found.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells["pid"].Value));
+                Assert.Equal("Engine RPM", found.Rows[4].Cells["name"].Value);
+
                 var connFlags = find<ConnectionFlags>(connection, "connectionFlags");
                 var msgFlags = find<MessageFlags>(connection, "messageFlags");
                 Assert.Equal(0x10000800u, connFlags.flags);
