@@ -89,8 +89,7 @@ namespace CanApp.Tests
 
                 // Developer mode offers the PID browser on the connection.
                 find<CheckBox>((Control)((PanelTreeNode)find<TreeView>(app).Nodes.Cast<TreeNode>().Last()).userControl, "developerModeCB").Checked = true;
-                find<Button>(adapter, "quickOpenBT").PerformClick();
-                Assert.True(waitFor(() => node.Nodes.Count == 1 && node.Nodes[0].Nodes.Count >= 3), "the connection's OBD views");
+                quickOpen(app);
                 var current = (CurrentDataPanel)((PanelTreeNode)node.Nodes[0].Nodes[0]).userControl;
                 SerialConnection.select(current.obdDataPanel, "0x01", "-", "Engine RPM");
                 SerialConnection.button(current, "Get Data").PerformClick();
@@ -121,6 +120,44 @@ namespace CanApp.Tests
                 find<CheckedListBox>(ecus).SetItemChecked(0, true);
                 Assert.Equal("Engine", ecus.selectedEcus.Single().name);
             }
+        }
+
+        [Fact]
+        public void The_iso14229_dtc_list_shows_each_record_with_its_status_and_its_clear_empties_it()
+        {
+            using (new RegisteredDriver())
+            using (var app = start(out string dataDir, "advancedMode", "1"))
+            {
+                app.Show();
+                TreeNode connection = quickOpen(app);
+                // On connect the view asks for the count (19 01 FF), whose reply asks for the list (19 02 FF).
+                var dtcs = (ObdIso14229DtcPanel)((PanelTreeNode)connection.Nodes.Cast<TreeNode>().Single(n => n.Text == "DTC")).userControl;
+                var grid = find<DataGridView>(dtcs, "dtcDGV");
+                Assert.True(waitFor(() => grid.Rows.Count == 2));
+                Assert.Equal("2", find<TextBox>(dtcs, "numDtcsTextBox").Text);
+                Assert.Equal("ISO 14229-1", find<TextBox>(dtcs, "dtcFormatTextBox").Text);
+                Assert.Equal(new[] { "P0100", "P0300" }, grid.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells["dtc"].Value));
+                Assert.Equal(new[] { "0x2f", "0x24" }, grid.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells["col_mask"].Value));
+                Assert.Equal("Mass or Volume Air Flow Circuit Malfunction", grid.Rows[0].Cells["description"].Value);
+
+                using (script(okMessageBox(true)))
+                    find<Button>(dtcs, "clearIso14229DtcsButton").PerformClick();
+                Assert.True(stays(() => grid.Rows.Count == 0));
+                find<Button>(dtcs, "refreshButton").PerformClick();
+                Assert.True(waitFor(() => find<TextBox>(dtcs, "numDtcsTextBox").Text == "0"));
+                Assert.Equal(0, grid.Rows.Count);
+                app.Close();
+            }
+        }
+
+        /// <summary>Quick Open on the stand-in's node; returns the connection's node.</summary>
+        private static TreeNode quickOpen(ApplicationTree app)
+        {
+            TreeNode node = find<TreeView>(app).Nodes.Cast<TreeNode>().Single(n => n.Text == "CanApp J2534 stand-in");
+            app.selectNode(node);
+            find<Button>(((PanelTreeNode)node).userControl, "quickOpenBT").PerformClick();
+            Assert.True(waitFor(() => node.Nodes.Count == 1 && node.Nodes[0].Nodes.Count >= 3), "the connection's OBD views");
+            return node.Nodes[0];
         }
 
         private static string allText(Control c)

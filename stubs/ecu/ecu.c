@@ -1,7 +1,7 @@
 /*
- * Stand-in for a vehicle's ECUs (see ecu.h): answers OBD services 01, 02, 03, 07, 0A, 22, SSM
- * A0/A8/AA and anything else from the request/response lines of the ECU file, clears the stored
- * DTCs on service 04, and reads SSM memory for A0/A8.
+ * Stand-in for a vehicle's ECUs (see ecu.h): answers OBD services 01, 02, 03, 07, 0A, 22, UDS
+ * 19, SSM A0/A8/AA and anything else from the request/response lines of the ECU file, clears the
+ * stored DTCs on service 04 (OBD) and 14 (UDS), and reads SSM memory for A0/A8.
  */
 #include "ecu.h"
 #include <ctype.h>
@@ -37,7 +37,7 @@ static char file_path[1024];
 static time_t file_mtime;
 static int ecu_count;
 static ecu *ecus;
-/* Service 04 clears an ECU's DTCs until the stand-in restarts; it outlives file reloads. */
+/* Services 04 and 14 clear an ECU's DTCs until the stand-in restarts; it outlives file reloads. */
 static unsigned cleared[MAX_ECUS];
 static int cleared_count;
 
@@ -168,10 +168,10 @@ static int answer(ecu *e, int functional, const unsigned char *req, int len, ecu
     unsigned char sid = req[0];
     r->id = e->id;
     r->len = 0;
-    if (sid == 0x04) {
+    if (sid == 0x04 || sid == 0x14) {
         if (!is_cleared(e->id) && cleared_count < MAX_ECUS)
             cleared[cleared_count++] = e->id;
-        r->data[r->len++] = 0x44;
+        r->data[r->len++] = sid + 0x40;
         return 1;
     }
     if ((sid == 0x03 || sid == 0x07 || sid == 0x0A) && is_cleared(e->id)) {
@@ -202,6 +202,13 @@ static int answer(ecu *e, int functional, const unsigned char *req, int len, ecu
         if (e->entry[i].reqlen == len && memcmp(e->entry[i].req, req, len) == 0) {
             memcpy(r->data, e->entry[i].resp, e->entry[i].resplen);
             r->len = e->entry[i].resplen;
+            /* Cleared: 19 01 counts no DTCs (its last two bytes), 19 02 lists none after the mask. */
+            if (sid == 0x19 && len >= 2 && is_cleared(e->id)) {
+                if (req[1] == 0x01 && r->len == 6)
+                    r->data[4] = r->data[5] = 0;
+                else if (req[1] == 0x02 && r->len > 3)
+                    r->len = 3;
+            }
             return 1;
         }
 not_supported:

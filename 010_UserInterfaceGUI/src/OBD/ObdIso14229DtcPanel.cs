@@ -144,12 +144,16 @@ namespace UserInterface.GUI.OBD
 			return handled;
 		}
 
-        static void parseDtc( byte[] payload ) {
-            for ( int i = 0; i <= ( payload.Length - 4 ); i += 4 ) {
-                byte a = payload[0];
-                byte b = payload[1];
-                byte c = payload[2];
-                byte d = payload[3];
+        /// <summary>
+        /// payload[0] is the status availability mask; then come records of three DTC bytes and
+        /// one status byte. The first two DTC bytes give the code, the third (failure type) is
+        /// skipped, and the status byte shows in the Mask column.
+        /// </summary>
+        private void parseDtc( byte[] payload, uint srcAddress ) {
+            for ( int i = 1; i <= ( payload.Length - 4 ); i += 4 ) {
+                int index = i;
+                string dtcStr = Utils.getDtc( payload, ref index );
+                addDtcRow( srcAddress, dtcStr, "0x" + payload[ i + 3 ].ToString( "x2" ) );
             }
         }
 
@@ -180,22 +184,22 @@ namespace UserInterface.GUI.OBD
                 }
             }
             else {
-                selectReportType(payload);
+                selectReportType(payload, srcAddress);
             }
         }
 
 
-        private void selectReportType(byte[] payload) {
-            // The first byte selects the report. Any value outside the cases below falls through
-            // and does nothing.
-            byte reportType = payload[0];
+        private void selectReportType(byte[] payload, uint srcAddress) {
+            // The byte after the service id selects the report. Any value outside the cases below
+            // falls through and does nothing.
+            byte reportType = payload[1];
             byte[] data = Utils.extractData(payload, 2);
             switch (reportType) {
                 case REPORT_NUMBER_OF_DTC_BY_STATUS_MASK:
                     parseNumDtc(data);
                     break;
                 case REPORT_DTC_BY_STATUS_MASK:
-                    parseDtc( data );
+                    parseDtc( data, srcAddress );
                     break;
                 // These report types are recognised but ignored, so a response carrying one of
                 // them leaves the panel unchanged.
@@ -436,7 +440,7 @@ namespace UserInterface.GUI.OBD
         /// <summary>
         /// A code missing from obdcodes, or mapped to null, is shown as " * Unknown * ".
         /// </summary>
-        private void addDtcRow( uint srcAddress, string dtcStr ) {
+        private void addDtcRow( uint srcAddress, string dtcStr, string mask = null ) {
             bool isnull = true;
             String desc = String.Empty;
             if ( obdcodes.ContainsKey( dtcStr ) ) {
@@ -459,6 +463,7 @@ namespace UserInterface.GUI.OBD
             cell.Value = num.ToString();
             // Hex with at least two digits, for example 0x10 gives "0x10" and 0x7e8 gives "0x7e8".
             cells[ "ecu" ].Value = "0x" + srcAddress.ToString( "x2" );
+            cells[ "col_mask" ].Value = mask;
             cells[ "dtc" ].Value = dtcStr;
             cells[ "description" ].Value = desc;
         }
@@ -563,6 +568,13 @@ namespace UserInterface.GUI.OBD
         }
 
         private void clearIso14229DtcsButton_Click(object sender, System.EventArgs e) {
+            if ( MessageBox.Show( "Do you want to clear all DTC:s from the ECU?\r\nNotice that this is a permanent action and can't be reversed.\r\nYou may want to save the DTC:s first if you haven't done that already.", "Clear DTC:s", MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2 ) == DialogResult.OK ) {
+                // ClearDiagnosticInformation for all groups of DTCs.
+                iMessaging.queueMsg( null, new TxMsg( new byte[] { 0x14, 0xff, 0xff, 0xff } ) );
+                iMessaging.sendMsg();
+                Thread.Sleep( 600 );
+                getDtcs();
+            }
         }
 
         private void statusMaskClb_SelectedIndexChanged( object sender, EventArgs e ) {
