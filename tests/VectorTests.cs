@@ -27,16 +27,26 @@ namespace CanApp.Tests
                 Assert.Equal(new byte[] { 0x41, 0x0C, 0x1A, 0xF8 }, request(connection, 0x41, 0x01, 0x0C));
                 // 12 bytes: a first frame and a consecutive frame after the tester's flow control.
                 Assert.Equal(new byte[] { 0xEA, 0x00, 0x00, 0x20, 0x15, 0x02, 0x50, 0x08, 0x50, 0xE1, 0x0B, 0x2C }, request(connection, 0xEA, 0xAA));
+                // An SSM read of 12 addresses to the ECU (38 bytes): a first frame and five consecutive
+                // frames, in blocks that the ECU's flow control grants.
+                byte[] addresses = Enumerable.Repeat(new byte[] { 0x00, 0x00, 0x08, 0x00, 0x00, 0x0E, 0x00, 0x00, 0x0F }, 4).SelectMany(a => a).ToArray();
+                byte[] values = Enumerable.Repeat(new byte[] { 0x7B, 0x1A, 0xF8 }, 4).SelectMany(a => a).ToArray();
+                Assert.Equal(new byte[] { 0xE8 }.Concat(values), request(connection, 0xE8, new byte[] { 0xA8, 0x00 }.Concat(addresses).ToArray(), 0x7E0));
 
                 connection.Gl_PassThruDisconnect();
                 device.Gl_PassThruClose();
             }
         }
 
-        /// <summary>Sends a request to 7DF and reads replies until one of the expected mode comes.</summary>
         private static byte[] request(PassThruConnection connection, byte replyMode, params byte[] payload)
         {
-            byte[] data = new byte[] { 0x00, 0x00, 0x07, 0xDF }.Concat(payload).ToArray();
+            return request(connection, replyMode, payload, 0x7DF);
+        }
+
+        /// <summary>Sends a request to an id and reads replies until one of the expected mode comes.</summary>
+        private static byte[] request(PassThruConnection connection, byte replyMode, byte[] payload, int to)
+        {
+            byte[] data = new byte[] { 0x00, 0x00, (byte)(to >> 8), (byte)to }.Concat(payload).ToArray();
             int count = 1;
             Assert.Equal(PassThruConstants.resultCode.STATUS_NOERROR,
                 connection.Gl_PassThruWriteMsgs(new PassThruMsg(true, 6, 0, 0x40, 0, data.Length, 0, data), ref count, 100));

@@ -2,7 +2,8 @@
 // calls: no CAN case is attached here. Port 0 transmits and port 1 receives, as on a case whose
 // two channels sit on one bus; the bus's other node is the simulated vehicle (stubs/ecu, through
 // libecu.so). Requests to an ECU are ISO-TP frames (single, or first frame and consecutive
-// frames after the ECU's flow control); the ECU's replies come back the same way, the
+// frames in blocks of BLOCK_SIZE, each granted by the ECU's flow control); the ECU answers once
+// the whole request has arrived. The ECU's replies come back the same way, the
 // consecutive frames after the tester's flow control. The receive port's event handle is a
 // kernel32 stand-in event, set while its queue holds frames. The driver answers when the ECU file
 // named by ECU_FILE can be read.
@@ -142,12 +143,15 @@ namespace vxlapi_NET20
 
         private const int MAX_MSG = 4095;
         private const int REPLY_SIZE = 8 + MAX_MSG + 1;    /* ecu_reply: id, len, data, padding */
+        /// <summary>Consecutive frames the ECU's flow control lets the tester send before the next one.</summary>
+        private const byte BLOCK_SIZE = 4;
 
         internal static xlSingleChannelCAN_Port receiver;
         private static bool opened;
         /// <summary>A request being received from the tester, by the CAN id it is sent to.</summary>
         private static readonly Dictionary<uint, List<byte>> requests = new Dictionary<uint, List<byte>>();
         private static readonly Dictionary<uint, int> requestLength = new Dictionary<uint, int>();
+        private static readonly Dictionary<uint, int> framesInBlock = new Dictionary<uint, int>();
         /// <summary>Consecutive frames an ECU holds back until the tester's flow control, by the ECU's request id.</summary>
         private static readonly Dictionary<uint, Queue<KeyValuePair<uint, byte[]>>> pending = new Dictionary<uint, Queue<KeyValuePair<uint, byte[]>>>();
 
@@ -192,12 +196,10 @@ namespace vxlapi_NET20
                         if (length > 0 && length < frame.Length)
                             answer(id, new List<byte>(frame).GetRange(1, length).ToArray());
                         break;
-                    case 1: // first frame: the ECU asks for the rest
+                    case 1: // first frame: the ECU asks for the first block of the rest
                         requestLength[id] = (frame[0] & 0x0F) << 8 | frame[1];
                         requests[id] = new List<byte>(frame).GetRange(2, frame.Length - 2);
-                        uint ecu = ecuFor(id);
-                        if (ecu != 0)
-                            toTester(ecu, new byte[] { 0x30, 0x00, 0x00 });
+                        grantBlock(id);
                         break;
                     case 2: // consecutive frame
                         List<byte> request;
@@ -209,6 +211,8 @@ namespace vxlapi_NET20
                                 requests.Remove(id);
                                 answer(id, request.GetRange(0, requestLength[id]).ToArray());
                             }
+                            else if (++framesInBlock[id] == BLOCK_SIZE)
+                                grantBlock(id);
                         }
                         break;
                     case 3: // the tester's flow control: the ECU sends a block (byte 1; 0: all) of what it holds back
@@ -227,6 +231,15 @@ namespace vxlapi_NET20
                         break;
                 }
             }
+        }
+
+        /// <summary>The ECU's flow control to the tester: clear to send the next block.</summary>
+        private static void grantBlock(uint requestId)
+        {
+            framesInBlock[requestId] = 0;
+            uint ecu = ecuFor(requestId);
+            if (ecu != 0)
+                toTester(ecu, new byte[] { 0x30, BLOCK_SIZE, 0x00 });
         }
 
         /// <summary>The ECU answering requests sent to this id (the one whose request id it is).</summary>
