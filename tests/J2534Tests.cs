@@ -74,9 +74,11 @@ namespace CanApp.Tests
         [Fact]
         public void Detect_then_quick_open_reads_a_pid_and_the_flags_tabs_give_the_checked_bits()
         {
-            using (new RegisteredDriver())
+            using (var driver = new RegisteredDriver())
             using (var app = start(out string dataDir, "advancedMode", "1"))
             {
+                // A second ECU, supporting PIDs 04 and 05 of mode 01, for the PID browser.
+                File.AppendAllText(driver.ecuFile, "ecu 7E9\n01 00 = 41 00 18 00 00 00\n");
                 app.Show();
                 TreeNode node = find<TreeView>(app).Nodes.Cast<TreeNode>().Single(n => n.Text == "CanApp J2534 stand-in");
                 app.selectNode(node);
@@ -103,8 +105,11 @@ namespace CanApp.Tests
                 var browser = (ProbePidsPanel)((PanelTreeNode)node.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "Browse Pids")).userControl;
                 SerialConnection.button(browser, "Probe").PerformClick();
                 var found = find<DataGridView>(browser);
-                Assert.True(waitFor(() => found.Rows.Count == 9));
-                Assert.Equal(new[] { "0x01", "0x04", "0x05", "0x0B", "0x0C", "0x0D", "0x0F", "0x10", "0x11" }, found.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells["pid"].Value));
+                // Each ECU's chain of bitmaps is followed to its end.
+                Assert.True(waitFor(() => found.Rows.Count == 11));
+                Assert.Equal(new[] { "0x01", "0x04", "0x05", "0x0B", "0x0C", "0x0D", "0x0F", "0x10", "0x11" },
+                    found.Rows.Cast<DataGridViewRow>().Where(r => (string)r.Cells["ecu"].Value == "0x7E8").Select(r => (string)r.Cells["pid"].Value));
+                Assert.Equal(new[] { "0x04", "0x05" }, found.Rows.Cast<DataGridViewRow>().Where(r => (string)r.Cells["ecu"].Value == "0x7E9").Select(r => (string)r.Cells["pid"].Value));
                 Assert.Equal("Engine RPM", found.Rows[4].Cells["name"].Value);
 
                 var connFlags = find<ConnectionFlags>(connection, "connectionFlags");

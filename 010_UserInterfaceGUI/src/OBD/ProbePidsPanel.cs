@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Threading;
 using System.Windows.Forms;
 using Protocol.OBD;
 using SharedObjects;
@@ -12,9 +14,11 @@ using static SharedObjects.Misc.XmlClass;
 namespace UserInterface.GUI.OBD
 {
     /// <summary>
-    /// Developer view: asks the ECUs which PIDs of a mode they support (the bitmap PIDs 00, 20,
-    /// 40, ...) and lists each supported PID with its name in the PID groups. While probing, the
-    /// mode parser hands every reply to the panels instead of decoding it.
+    /// Developer view: asks the ECUs which PIDs of a mode they support and lists each supported
+    /// PID with its name in the PID groups. Each answering ECU follows its own chain of bitmap
+    /// PIDs (00, 20, 40, ...) while its bitmap's last bit is set; probing ends once no reply has
+    /// come for QUIET_MS, that is when no ECU has a chain left. While probing, the mode parser
+    /// hands every reply to the panels instead of decoding it.
     /// </summary>
     public class ProbePidsPanel : AbstractUserControl, IDataPanel
     {
@@ -28,6 +32,12 @@ namespace UserInterface.GUI.OBD
             AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill
         };
         private byte probedMode;
+        private const int QUIET_MS = 1000;
+        /// <summary>The bitmap PID each answering ECU's chain asks for next, by its address; -1 once ended.</summary>
+        private readonly Dictionary<uint, int> chains = new Dictionary<uint, int>();
+        /// <summary>The highest bitmap PID asked for so far in this probe.</summary>
+        private int requested;
+        private readonly System.Threading.Timer quiet;
 
         public ProbePidsPanel(ILogging iLogging, vehicle vehicle, IApplicationTree applicationTree, IMessaging iMessaging, IDataSource iDataSource, ModeParser modeParser)
             : base(iLogging, vehicle, applicationTree)
@@ -50,13 +60,20 @@ namespace UserInterface.GUI.OBD
             Controls.Add(grid);
             Controls.Add(top);
             Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+            quiet = new System.Threading.Timer(_ => modeParser.probePids = false);
         }
 
         private void probe(byte mode)
         {
             grid.Rows.Clear();
             probedMode = mode;
+            lock (chains)
+            {
+                chains.Clear();
+                requested = 0x00;
+            }
             modeParser.probePids = true;
+            quiet.Change(QUIET_MS, Timeout.Infinite);
             request(0x00);
         }
 
@@ -76,11 +93,22 @@ namespace UserInterface.GUI.OBD
             popNext = true;
             byte bitmapPid = payload[1];
             uint bitmap = (uint)(payload[offset] << 24 | payload[offset + 1] << 16 | payload[offset + 2] << 8 | payload[offset + 3]);
-            BeginInvoke(new Action(() => addRows(srcAddress, bitmapPid, bitmap)));
-            if ((bitmap & 1) != 0 && bitmapPid < 0xE0)
-                request((byte)(bitmapPid + 0x20));
-            else
-                modeParser.probePids = false;
+            lock (chains)
+            {
+                // A reply outside this ECU's chain (a repeat, or one it didn't announce) is dropped.
+                int next;
+                if (chains.TryGetValue(srcAddress, out next) ? next != bitmapPid : bitmapPid != 0x00)
+                    return true;
+                quiet.Change(QUIET_MS, Timeout.Infinite);
+                BeginInvoke(new Action(() => addRows(srcAddress, bitmapPid, bitmap)));
+                chains[srcAddress] = (bitmap & 1) != 0 && bitmapPid < 0xE0 ? bitmapPid + 0x20 : -1;
+                // The request reaches every ECU, so each bitmap PID is asked for once.
+                if (chains[srcAddress] > requested)
+                {
+                    requested = chains[srcAddress];
+                    request((byte)requested);
+                }
+            }
             return true;
         }
 
