@@ -100,15 +100,24 @@ namespace CanApp.Tests
                 var rpmGauge = MainWindowTests.find<AquaGauge>(form, "aquaGauge1b");
                 var lamps = MainWindowTests.find<CenterFlowPanel>(form, "centerFlowPanel1");
 
-                modeParser.receiveMessageData(new byte[] { 0x41, 0x0C, 0x1A, 0xF8 }, 0x7E8, 6);
+                // Readings arrive on a worker thread, as they do from the parsers.
+                Action<byte[]> receive = payload =>
+                {
+                    var parser = new Thread(() => modeParser.receiveMessageData(payload, 0x7E8, 6));
+                    parser.Start();
+                    parser.Join();
+                };
+                receive(new byte[] { 0x41, 0x0C, 0x1A, 0xF8 });
                 // 0x1AF8 * 0.25 = 1726 rpm, on a dial divided by 1000.
                 Assert.True(waitFor(() => Math.Abs(rpmGauge.Value - 1.726F) < 0.001F), "gauge value " + rpmGauge.Value);
                 Assert.Equal(0F, rpmGauge.MinValue);
                 Assert.Equal(8F, rpmGauge.MaxValue, 3);
 
-                modeParser.receiveMessageData(new byte[] { 0x41, 0x01, 0x81, 0, 0, 0 }, 0x7E8, 6);
+                receive(new byte[] { 0x41, 0x01, 0x81, 0, 0, 0 });
                 Assert.True(waitFor(() => lamps.Controls.OfType<TellTale>().Any(t => t.ForeColor.Name == "Orange")));
-                modeParser.receiveMessageData(new byte[] { 0x41, 0x01, 0x01, 0, 0, 0 }, 0x7E8, 6);
+                // The lamp's window is the UI thread's, whose loop paints it.
+                Assert.False(lamps.Controls.OfType<TellTale>().Single().InvokeRequired);
+                receive(new byte[] { 0x41, 0x01, 0x01, 0, 0, 0 });
                 Assert.True(waitFor(() => lamps.Controls.OfType<TellTale>().Single().ForeColor == System.Drawing.Color.Black));
                 gm.Close();
             }

@@ -48,6 +48,11 @@ namespace Gauges
                 // This must come after InitializeComponent, because the designer code sets every
                 // panel's paletteCreator to null.
                 panel.paletteCreator = this.paletteCreator;
+                // Mono's InvokeRequired is false for a control without a handle, and these panels
+                // stay hidden, so without one, until their first telltale. The form's handle and
+                // then theirs are made here, on the UI thread, so that the refresh thread's calls
+                // are marshalled to it.
+                IntPtr formHandle = Handle, panelHandle = panel.Handle;
             }
             //flash icons on a timer
             timer1.Start();
