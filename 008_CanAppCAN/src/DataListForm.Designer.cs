@@ -100,7 +100,7 @@ namespace CanApp.CAN
             dataGridViewCellStyle2.SelectionBackColor = System.Drawing.Color.Yellow;
             dataGridViewCellStyle2.SelectionForeColor = System.Drawing.Color.Black;
             this.tracedata.RowsDefaultCellStyle = dataGridViewCellStyle2;
-            this.tracedata.RowTemplate.Height = 12;
+            this.tracedata.RowTemplate.Height = 16;
             this.tracedata.ShowEditingIcon = false;
             this.tracedata.Size = new System.Drawing.Size(950, 561);
             this.tracedata.TabIndex = 0;
