@@ -52,16 +52,17 @@ namespace CanApp.Tests
             {
                 DynamicAdapter adapter = DynamicAdapter.findAdapters().Single(a => a.Name == "J2534 stand-in");
                 Assert.Equal("CanApp", adapter.Vendor);
-                Assert.Equal(new[] { "CAN", "ISO15765" }, adapter.protocols.OrderBy(p => p));
+                // The registry's J2534 name ISO14230 is the program's "ISO14230 (KWP2000)".
+                Assert.Equal(new[] { "CAN", "ISO14230 (KWP2000)", "ISO15765", "ISO9141" }, adapter.protocols.OrderBy(p => p));
                 var passThru = new DynPassthru(adapter);
                 Assert.Equal("CanApp J2534 stand-in", passThru.name);
-                Assert.Equal(new[] { "CAN", "ISO15765" }, passThru.getProtocols().Select(p => p.name).OrderBy(n => n));
+                Assert.Equal(new[] { 3, 4, 5, 6 }, passThru.getProtocols().Select(p => p.id).OrderBy(n => n));
 
                 var device = new PassThruDevice(new TestLogging(), passThru);
                 Assert.Equal(PassThruConstants.resultCode.STATUS_NOERROR, device.Gl_PassThruOpen());
                 var connection = new PassThruConnection(device);
                 uint volts;
-                Assert.Equal(PassThruConstants.resultCode.ERR_INVALID_PROTOCOL_ID, connection.Gl_PassThruConnect(3, 0, 10400));
+                Assert.Equal(PassThruConstants.resultCode.ERR_INVALID_PROTOCOL_ID, connection.Gl_PassThruConnect(1, 0, 10400));
                 Assert.Equal(PassThruConstants.resultCode.STATUS_NOERROR, connection.Gl_PassThruConnect(6, 0, 500000));
                 Assert.Equal(PassThruConstants.resultCode.STATUS_NOERROR, connection.IoctlReadVbatt(out volts));
                 Assert.Equal(12600u, volts);
@@ -124,6 +125,7 @@ namespace CanApp.Tests
                 Assert.Empty(ecus.selectedEcus);
                 find<CheckedListBox>(ecus).SetItemChecked(0, true);
                 Assert.Equal("Engine", ecus.selectedEcus.Single().name);
+                app.Close();
             }
         }
 
@@ -151,6 +153,40 @@ namespace CanApp.Tests
                 find<Button>(dtcs, "refreshButton").PerformClick();
                 Assert.True(waitFor(() => find<TextBox>(dtcs, "numDtcsTextBox").Text == "0"));
                 Assert.Equal(0, grid.Rows.Count);
+                app.Close();
+            }
+        }
+
+        [Fact]
+        public void An_iso14230_connection_initialises_on_the_k_line_and_reads_a_pid()
+        {
+            using (new RegisteredDriver())
+            using (var app = start(out string dataDir, "advancedMode", "1"))
+            {
+                app.Show();
+                TreeNode node = find<TreeView>(app).Nodes.Cast<TreeNode>().Single(n => n.Text == "CanApp J2534 stand-in");
+                app.selectNode(node);
+                Control adapter = ((PanelTreeNode)node).userControl;
+                find<Button>(adapter, "openBT").PerformClick();
+                var protocols = find<DataGridView>(adapter, "protocolsDgv");
+                protocols.CurrentCell = protocols.Rows.Cast<DataGridViewRow>().Single(r => ((string)r.Cells["col_protocol"].Value).StartsWith("ISO14230")).Cells["col_protocol"];
+                find<Button>(adapter, "newConnectionBT").PerformClick();
+                Control connection = ((PanelTreeNode)node.Nodes[0]).userControl;
+                find<Button>(connection, "connectBT").PerformClick();
+                Assert.True(waitFor(() => find<Button>(connection, "obdButton").Enabled), "initialisation ends");
+                string log = allText(app);
+                Assert.Contains("kw1=0x8f,  kw2=0xe9", log);
+                Assert.Contains("ISO 14230 detected.", log);
+                Assert.Contains("Keep alive msg started, res=ERR_SUCCESS", log);
+
+                find<Button>(connection, "obdButton").PerformClick();
+                Assert.True(waitFor(() => node.Nodes[0].Nodes.Count >= 3), "the connection's OBD views");
+                var current = (CurrentDataPanel)((PanelTreeNode)node.Nodes[0].Nodes[0]).userControl;
+                SerialConnection.select(current.obdDataPanel, "0x01", "-", "Engine RPM");
+                SerialConnection.button(current, "Get Data").PerformClick();
+                // The ECU answers from its K-line address.
+                var table = SerialConnection.ecuTable(current, "ECU 0x10");
+                Assert.True(waitFor(() => SerialConnection.value(table, "Engine RPM: RPM") == "1726"));
                 app.Close();
             }
         }

@@ -144,6 +144,12 @@ unsigned ecu_request_id(unsigned id)
     return 0;
 }
 
+unsigned ecu_id(int index)
+{
+    reload_if_changed();
+    return index >= 0 && index < ecu_count ? ecus[index].id : 0;
+}
+
 static int is_cleared(unsigned id)
 {
     for (int i = 0; i < cleared_count; i++)

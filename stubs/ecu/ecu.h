@@ -27,4 +27,7 @@ int ecu_request(unsigned to, const unsigned char *req, int len, ecu_reply *repli
 /* The CAN id the ECU sending from `id` listens on, or 0 if there is no such ECU. */
 unsigned ecu_request_id(unsigned id);
 
+/* The CAN id the `index`-th ECU of the file (from 0) answers from, or 0 past the last one. */
+unsigned ecu_id(int index);
+
 #endif

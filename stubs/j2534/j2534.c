@@ -2,9 +2,14 @@
  * Stand-in for a J2534 (04.04) pass-thru adapter's driver library: no adapter is attached here.
  * Its channels carry messages to and from the simulated vehicle (stubs/ecu): on ISO15765 a
  * message is a whole request or reply (4-byte CAN id, then the data); on CAN it is one frame,
- * ISO-TP framed by the ECU side. Received messages pass the channel's filters (pass and flow
- * control filters: id & mask == pattern). The ECU file is named by ECU_FILE (default
- * vehicle.txt in the working directory).
+ * ISO-TP framed by the ECU side. On the K-line channels (ISO9141, ISO14230) a message is a
+ * header, the data and, where the program adds one, a checksum; the ECUs answer from the K-line
+ * addresses 10, 11, ... in the order of the ECU file (33 and 6A reach every ECU), with a reply
+ * header and a checksum, and report DTCs three to a message without the count byte that CAN
+ * replies carry. FIVE_BAUD_INIT gives the key bytes 08 08 (ISO9141) or 8F E9 (ISO14230), and
+ * FAST_INIT answers the StartCommunication request. Received messages pass the channel's
+ * filters (pass and flow control filters: the first bytes & mask == pattern). The ECU file is
+ * named by ECU_FILE (default vehicle.txt in the working directory).
  */
 #include "../ecu/ecu.h"
 #include <pthread.h>
@@ -28,7 +33,7 @@ enum { STATUS_NOERROR = 0, ERR_NOT_SUPPORTED = 1, ERR_INVALID_CHANNEL_ID = 2, ER
        ERR_NULL_PARAMETER = 4, ERR_FAILED = 7, ERR_DEVICE_NOT_CONNECTED = 8, ERR_TIMEOUT = 9, ERR_INVALID_MSG = 10,
        ERR_EXCEEDED_LIMIT = 12, ERR_DEVICE_IN_USE = 14, ERR_INVALID_IOCTL_ID = 15, ERR_BUFFER_EMPTY = 16,
        ERR_INVALID_FILTER_ID = 22, ERR_INVALID_DEVICE_ID = 26 };
-enum { CAN = 5, ISO15765 = 6 };
+enum { ISO9141 = 3, ISO14230 = 4, CAN = 5, ISO15765 = 6 };
 enum { GET_CONFIG = 1, SET_CONFIG = 2, READ_VBATT = 3, FIVE_BAUD_INIT = 4, FAST_INIT = 5, CLEAR_TX_BUFFER = 7,
        CLEAR_RX_BUFFER = 8, CLEAR_PERIODIC_MSGS = 9, CLEAR_MSG_FILTERS = 10, READ_PROG_VOLTAGE = 14 };
 enum { BLOCK_FILTER = 2 };
@@ -61,6 +66,27 @@ static int fail(int code, const char *text)
 static uint32_t id_of(const unsigned char *d)
 {
     return (uint32_t)d[0] << 24 | (uint32_t)d[1] << 16 | (uint32_t)d[2] << 8 | d[3];
+}
+
+/* A filter message's first (up to four) bytes, as id_of reads them; the bytes past its size are 0. */
+static uint32_t filter_bytes(const PASSTHRU_MSG *m)
+{
+    unsigned char d[4] = { 0 };
+    memcpy(d, m->Data, m->DataSize < 4 ? m->DataSize : 4);
+    return id_of(d);
+}
+
+static int is_kline(uint32_t protocol)
+{
+    return protocol == ISO9141 || protocol == ISO14230;
+}
+
+static unsigned char checksum(const unsigned char *d, int len)
+{
+    unsigned sum = 0;
+    for (int i = 0; i < len; i++)
+        sum += d[i];
+    return (unsigned char)sum;
 }
 
 static uint32_t now_ms(void)
@@ -96,16 +122,84 @@ static int passes(channel *c, uint32_t id)
 
 static void receive(channel *c, uint32_t id, const unsigned char *data, int len)
 {
-    if (!passes(c, id) || c->count == QUEUE)
+    if (!passes(c, is_kline(c->protocol) ? id_of(data) : id) || c->count == QUEUE)
         return;
     PASSTHRU_MSG *m = &c->queue[(c->head + c->count++) % QUEUE];
     memset(m, 0, sizeof *m);
     m->ProtocolID = c->protocol;
     m->Timestamp = now_ms();
+    if (is_kline(c->protocol)) {
+        m->DataSize = m->ExtraDataIndex = (uint32_t)len;
+        memcpy(m->Data, data, len);
+        return;
+    }
     m->DataSize = (uint32_t)len + 4;
     m->ExtraDataIndex = m->DataSize;
     m->Data[0] = id >> 24; m->Data[1] = id >> 16; m->Data[2] = id >> 8; m->Data[3] = id;
     memcpy(m->Data + 4, data, len);
+}
+
+/* Queues one K-line reply from the ECU at K-line address `from`: header, data, checksum. */
+static void receive_kline(channel *c, unsigned char from, const unsigned char *data, int len)
+{
+    unsigned char m[300];
+    int n = 0;
+    if (c->protocol == ISO9141) {
+        m[n++] = 0x48; m[n++] = 0x6B; m[n++] = from;
+    } else {                         /* format byte: physical addressing and the length (0: a length byte) */
+        m[n++] = 0x80 | (len < 0x40 ? len : 0);
+        m[n++] = 0xF1; m[n++] = from;
+        if (len >= 0x40)
+            m[n++] = (unsigned char)len;
+    }
+    memcpy(m + n, data, len);
+    n += len;
+    m[n] = checksum(m, n);
+    receive(c, 0, m, n + 1);
+}
+
+/*
+ * Sends a K-line request (header, data, maybe a checksum) to the ECUs its target addresses and
+ * queues their replies. DTC replies (43, 47, 4A) come three DTCs to a message, without the count.
+ */
+static void transmit_kline(channel *c, const unsigned char *d, int len)
+{
+    int start = 3, size;
+    if (len < 4)
+        return;
+    if (c->protocol == ISO9141) {
+        size = len - 3;
+        if (size > 1 && d[len - 1] == checksum(d, len - 1))
+            size--;
+    } else {
+        size = d[0] & 0x3F;
+        if (size == 0) {
+            size = d[3];
+            start = 4;
+        }
+        if (start + size > len)
+            return;
+    }
+    int functional = c->protocol == ISO9141 || (d[0] & 0xC0) == 0xC0 || d[1] == 0x33;
+    unsigned to = functional ? 0x7DF : ecu_request_id(ecu_id(d[1] - 0x10));
+    static ecu_reply replies[8];
+    int n = ecu_request(to, d + start, size, replies, 8);
+    for (int i = 0; i < n; i++) {
+        ecu_reply *r = &replies[i];
+        unsigned char from = 0x10;
+        while (ecu_id(from - 0x10) && ecu_id(from - 0x10) != r->id)
+            from++;
+        unsigned char sid = r->data[0];
+        if ((sid != 0x43 && sid != 0x47 && sid != 0x4A) || r->len < 2) {
+            receive_kline(c, from, r->data, r->len);
+            continue;
+        }
+        for (int off = 2; off == 2 || off < r->len; off += 6) {
+            unsigned char m[7] = { sid };
+            memcpy(m + 1, r->data + off, off < r->len ? (r->len - off < 6 ? r->len - off : 6) : 0);
+            receive_kline(c, from, m, 7);
+        }
+    }
 }
 
 /* Sends a request to the vehicle and queues its replies: whole on ISO15765, as frames on CAN. */
@@ -177,8 +271,8 @@ int PassThruConnect(uint32_t device, uint32_t protocol, uint32_t flags, uint32_t
     (void)baud;
     if (device != 1 || !device_open)
         return fail(ERR_INVALID_DEVICE_ID, "Invalid device id");
-    if (protocol != CAN && protocol != ISO15765)
-        return fail(ERR_INVALID_PROTOCOL_ID, "Only CAN and ISO15765 are supported");
+    if (protocol != CAN && protocol != ISO15765 && !is_kline(protocol))
+        return fail(ERR_INVALID_PROTOCOL_ID, "Only ISO9141, ISO14230, CAN and ISO15765 are supported");
     pthread_mutex_lock(&lock);
     int result = fail(ERR_EXCEEDED_LIMIT, "No free channel");
     for (int i = 0; i < MAX_CHANNELS; i++) {
@@ -246,6 +340,10 @@ int PassThruWriteMsgs(uint32_t channel_id, PASSTHRU_MSG *msgs, uint32_t *num, ui
             *num = i;
             break;
         }
+        if (is_kline(c->protocol)) {
+            transmit_kline(c, m->Data, (int)m->DataSize);
+            continue;
+        }
         const unsigned char *data = m->Data + 4;
         int len = (int)m->DataSize - 4;
         if (c->protocol == CAN) {
@@ -287,7 +385,7 @@ int PassThruStartMsgFilter(uint32_t channel_id, uint32_t type, PASSTHRU_MSG *mas
     int result = c ? fail(ERR_EXCEEDED_LIMIT, "Too many filters") : fail(ERR_INVALID_CHANNEL_ID, "Invalid channel id");
     for (int i = 0; c && i < MAX_FILTERS; i++) {
         if (!c->filters[i].used) {
-            c->filters[i] = (filter){ 1, type, id_of(mask->Data), id_of(pattern->Data) };
+            c->filters[i] = (filter){ 1, type, filter_bytes(mask), filter_bytes(pattern) };
             *filter_id = (uint32_t)i + 1;
             result = STATUS_NOERROR;
             break;
@@ -361,10 +459,28 @@ int PassThruIoctl(uint32_t channel_id, uint32_t ioctl, void *input, void *output
         case CLEAR_MSG_FILTERS:
             memset(c->filters, 0, sizeof c->filters);
             break;
-        case FIVE_BAUD_INIT:
-        case FAST_INIT:
-            result = fail(ERR_NOT_SUPPORTED, "K-line initialisation is not supported on CAN");
+        case FIVE_BAUD_INIT:         /* the ECUs' key bytes */
+            if (!is_kline(c->protocol) || !input || !output) {
+                result = fail(ERR_NOT_SUPPORTED, "Five baud initialisation is for ISO9141 and ISO14230");
+                break;
+            }
+            ((SBYTE_ARRAY *)output)->bytes = 2;
+            ((SBYTE_ARRAY *)output)->data[0] = c->protocol == ISO9141 ? 0x08 : 0x8F;
+            ((SBYTE_ARRAY *)output)->data[1] = c->protocol == ISO9141 ? 0x08 : 0xE9;
             break;
+        case FAST_INIT: {            /* StartCommunication (81), answered with its key bytes */
+            PASSTHRU_MSG *req = input, *resp = output;
+            if (c->protocol != ISO14230 || !req || !resp || req->DataSize < 4 || req->Data[3] != 0x81) {
+                result = fail(ERR_NOT_SUPPORTED, "Fast initialisation is StartCommunication on ISO14230");
+                break;
+            }
+            static const unsigned char reply[] = { 0x83, 0xF1, 0x10, 0xC1, 0xE9, 0x8F };
+            memcpy(resp->Data, reply, sizeof reply);
+            resp->Data[sizeof reply] = checksum(reply, sizeof reply);
+            resp->DataSize = resp->ExtraDataIndex = sizeof reply + 1;
+            resp->ProtocolID = ISO14230;
+            break;
+        }
         default:
             result = fail(ERR_INVALID_IOCTL_ID, "Invalid ioctl id");
         }

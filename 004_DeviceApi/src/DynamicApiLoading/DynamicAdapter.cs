@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Linq;
 using Microsoft.Win32;
+using SharedObjects.Protocol;
 
 namespace DynamicApiLoading.Api.Dynamic.J2534
 {
@@ -17,7 +19,10 @@ namespace DynamicApiLoading.Api.Dynamic.J2534
         public string Vendor { get; private set; }
         public string Name { get; private set; }
         public string FunctionLibrary { get; private set; }
-        /// <summary>The names of the protocols the adapter supports, such as ISO15765.</summary>
+        /// <summary>
+        /// The program's names of the protocols the adapter supports, such as ISO15765. The registry
+        /// has the J2534 names, the first word of the program's ("ISO14230" for "ISO14230 (KWP2000)").
+        /// </summary>
         public IList<string> protocols { get; private set; }
 
         public DynamicAdapter(string vendor, string name, string functionLibrary, IList<string> protocols)
@@ -47,7 +52,10 @@ namespace DynamicApiLoading.Api.Dynamic.J2534
                         foreach (string valueName in key.GetValueNames())
                         {
                             if (System.Array.IndexOf(notProtocols, valueName) < 0 && key.GetValue(valueName) is int && (int)key.GetValue(valueName) != 0)
-                                protocols.Add(valueName);
+                            {
+                                Protocols known = Protocols.protocols.FirstOrDefault(p => p.name.Split(' ')[0] == valueName);
+                                protocols.Add(known != null ? known.name : valueName);
+                            }
                         }
                         adapters.Add(new DynamicAdapter(key.GetValue("Vendor") as string, key.GetValue("Name") as string ?? keyName, library, protocols));
                     }

@@ -115,6 +115,11 @@ itemsPerSsmRequest = 1;
           case 6:
             destinationAddress = getIso15765DestAddress(sourceAddress);
             break;
+          case 3:
+          case 4:
+            // K-line: an ECU is asked at the address it answers from.
+            destinationAddress = sourceAddress;
+            break;
         }
       }
 
