@@ -23,9 +23,9 @@ namespace CanApp.Tests
         public readonly string dataDir;
         public readonly TreeNode connectionNode;
 
-        public SerialConnection()
+        public SerialConnection(params string[] preferences)
         {
-            app = start(out dataDir, "ELM_SerialPort", standIn.port, "advancedMode", "1");
+            app = start(out dataDir, new[] { "ELM_SerialPort", standIn.port, "advancedMode", "1" }.Concat(preferences).ToArray());
             app.Show();
             TreeView tree = find<TreeView>(app);
             TreeNode elm = tree.Nodes.Cast<TreeNode>().Single(n => n.Text.StartsWith("Serial Port device ELM"));
@@ -133,9 +133,10 @@ namespace CanApp.Tests
         }
 
         [Fact]
-        public void Polling_follows_the_ecu_file_and_logs_and_plots_the_values()
+        public void Polling_follows_the_ecu_file_and_logs_the_values_with_the_gps_position_and_plots_them()
         {
-            using (var c = new SerialConnection())
+            using (var gps = new SerialStandIn("gps", "stubs/gps/track.txt"))
+            using (var c = new SerialConnection("GpsSerialPort", gps.port))
             {
                 var current = c.view<CurrentDataPanel>("Current Data");
                 SerialConnection.select(current.obdDataPanel, "0x01", "1", "Engine RPM", "Vehicle speed");
@@ -161,6 +162,10 @@ namespace CanApp.Tests
                 Assert.True(rpm > 0 && speed > 0, string.Join(",", log[0]));
                 Assert.Contains(log, row => row[rpm] == "1726" && row[speed] == "85");
                 Assert.Contains(log, row => row[rpm] == "1000" && row[speed] == "85");
+                // The GPS receiver's NMEA sentences give each row the position on the track.
+                int lat = Array.IndexOf(log[0], "Lat");
+                Assert.True(lat > speed && log[0][lat + 1] == "Lon", string.Join(",", log[0]));
+                Assert.Contains(log, row => row.Length > lat + 1 && row[rpm] == "1000" && row[lat].StartsWith("48.117") && row[lat + 1].StartsWith("11.51"));
 
                 var plot = (PlotDataPanel)((PanelTreeNode)c.connectionNode.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "Plot group 1")).userControl;
                 plot.saveData(c.dataDir.TrimEnd('/'));

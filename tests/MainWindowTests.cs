@@ -30,9 +30,10 @@ namespace CanApp.Tests
             string copy = TestData.copy();
             Directory.CreateDirectory(Path.GetDirectoryName(dataDir.TrimEnd('/')));
             Directory.Move(copy, dataDir);
-            // name, value pairs added to the copy's preferences
+            // name, value pairs set in the copy's preferences
             for (int i = 0; i + 1 < preferences.Length; i += 2)
-                File.WriteAllText(dataDir + "preferences.xml", File.ReadAllText(dataDir + "preferences.xml").Replace("</ArrayOfPreference>",
+                File.WriteAllText(dataDir + "preferences.xml", System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(dataDir + "preferences.xml"),
+                    @"<preference>\s*<name>" + preferences[i] + @"</name>\s*(<value>[^<]*</value>|<value />)\s*</preference>", "").Replace("</ArrayOfPreference>",
                     "<preference><name>" + preferences[i] + "</name><value>" + preferences[i + 1] + "</value></preference></ArrayOfPreference>"));
             return new ApplicationTree();
         }

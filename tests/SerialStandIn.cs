@@ -7,7 +7,8 @@ namespace CanApp.Tests
 {
     /// <summary>
     /// Runs the ELM327 stand-in (stubs/build/elm327) on a port of its own, answering from a copy
-    /// of stubs/ecu/vehicle.txt. Opening the port needs stubs/build/libptyioctl.so preloaded.
+    /// of stubs/ecu/vehicle.txt, or another serial stand-in with its file (the GPS receiver and its
+    /// track). Opening the port needs stubs/build/libptyioctl.so preloaded.
     /// </summary>
     public sealed class SerialStandIn : IDisposable
     {
@@ -21,12 +22,12 @@ namespace CanApp.Tests
             return Path.GetDirectoryName(TestData.appData());
         }
 
-        public SerialStandIn()
+        public SerialStandIn(string program = "elm327", string file = "stubs/ecu/vehicle.txt")
         {
             port = "/dev/ttyUSB" + Interlocked.Increment(ref next);
             ecuFile = Path.GetTempFileName();
-            File.Copy(Path.Combine(repo(), "stubs/ecu/vehicle.txt"), ecuFile, true);
-            process = Process.Start(new ProcessStartInfo(Path.Combine(repo(), "stubs/build/elm327"), "-l " + port + " -f " + ecuFile)
+            File.Copy(Path.Combine(repo(), file), ecuFile, true);
+            process = Process.Start(new ProcessStartInfo(Path.Combine(repo(), "stubs/build/" + program), "-l " + port + " -f " + ecuFile)
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true

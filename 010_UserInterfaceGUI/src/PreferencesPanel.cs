@@ -778,10 +778,11 @@ namespace UserInterface.GUI
             }
             else
             {
-                // A device caption such as "USB Serial Port (COM3)" yields "COM3": the text is cut
-                // after '(' and before the next ')'. Text matching neither pattern leaves port
-                // null, so the preference is left unchanged.
-                int index = selectedText.IndexOf("(COM");
+                // A device caption such as "USB Serial Port (COM3)" yields "COM3", and "Serial Port
+                // (/dev/ttyUSB2)" yields "/dev/ttyUSB2": the text is cut after the last '(' and
+                // before the next ')'. Text matching neither pattern leaves port null, so the
+                // preference is left unchanged.
+                int index = selectedText.LastIndexOf('(');
                 if (index >= 0)
                 {
                     port = selectedText.Substring(index + 1);

@@ -9,6 +9,7 @@
  */
 #define _GNU_SOURCE
 #include "../ecu/ecu.h"
+#include "pty.h"
 #include <ctype.h>
 #include <errno.h>
 #include <fcntl.h>
@@ -214,27 +215,12 @@ int main(int argc, char **argv)
         fprintf(stderr, "elm327: cannot read %s\n", ecu_file);
         return 1;
     }
-    master = posix_openpt(O_RDWR | O_NOCTTY);
-    if (master < 0 || grantpt(master) || unlockpt(master)) {
-        perror("elm327: pseudo-terminal");
+    int hold;
+    master = pty_link("elm327", link_path, &hold);
+    if (master < 0)
         return 1;
-    }
-    const char *slave = ptsname(master);
-    /* Held open, so the terminal stays usable between clients; raw, so replies aren't echoed. */
-    int hold = open(slave, O_RDWR | O_NOCTTY);
-    struct termios t;
-    tcgetattr(hold, &t);
-    cfmakeraw(&t);
-    tcsetattr(hold, TCSANOW, &t);
-    unlink(link_path);
-    if (symlink(slave, link_path) != 0) {
-        perror("elm327: link");
-        return 1;
-    }
     signal(SIGINT, cleanup);
     signal(SIGTERM, cleanup);
-    printf("elm327: %s -> %s, vehicle %s\n", link_path, slave, ecu_file);
-    fflush(stdout);
     reset();
 
     char line[512];

@@ -125,6 +125,9 @@ namespace UserInterface.GUI.OBD
         private void start()
         {
             dataRequester.preparePlotting(true, logCB.Checked);
+            // The GPS thread runs while polling does; it is alive before the log header is written.
+            if (!string.IsNullOrEmpty(iPreferences.gpsSerialPortName))
+                dataRequester.startGpsThread();
             IList<IPidItemWrapper> items = prepareRequests();
             long t0 = DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
             plotOf.Clear();
