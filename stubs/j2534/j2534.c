@@ -186,9 +186,10 @@ static void transmit_kline(channel *c, const unsigned char *d, int len)
     int n = ecu_request(to, d + start, size, replies, 8);
     for (int i = 0; i < n; i++) {
         ecu_reply *r = &replies[i];
-        unsigned char from = 0x10;
-        while (ecu_id(from - 0x10) && ecu_id(from - 0x10) != r->id)
-            from++;
+        int k = 0;                   /* the ECU's place in the file gives its K-line address */
+        for (unsigned id; (id = ecu_id(k)) && id != r->id; )
+            k++;
+        unsigned char from = (unsigned char)(0x10 + k);
         unsigned char sid = r->data[0];
         if ((sid != 0x43 && sid != 0x47 && sid != 0x4A) || r->len < 2) {
             receive_kline(c, from, r->data, r->len);
@@ -196,7 +197,7 @@ static void transmit_kline(channel *c, const unsigned char *d, int len)
         }
         for (int off = 2; off == 2 || off < r->len; off += 6) {
             unsigned char m[7] = { sid };
-            memcpy(m + 1, r->data + off, off < r->len ? (r->len - off < 6 ? r->len - off : 6) : 0);
+            memcpy(m + 1, r->data + off, r->len - off < 6 ? r->len - off : 6);
             receive_kline(c, from, m, 7);
         }
     }
