@@ -40,6 +40,9 @@ namespace UserInterface.GUI.OBD
         private delegate void dispatchResponseFunc( byte[] payload, uint srcAddress );
         private delegate void displayDtcsFunc( byte[] payload, uint srcAddress, uint detectedProtocol );
 
+        /// <summary>Asked before the OBD and the ISO 14229 DTCs are cleared.</summary>
+        private const string CLEAR_QUESTION = "Do you want to clear all DTC:s from the ECU?\r\nNotice that this is a permanent action and can't be reversed.\r\nYou may want to save the DTC:s first if you haven't done that already.";
+
         private const byte REPORT_NUMBER_OF_DTC_BY_STATUS_MASK = 0x01;
         private const byte REPORT_DTC_BY_STATUS_MASK = 0x02;
         private const byte REPORT_DTC_SNAPSHOT_IDENTIFICATION = 0x03;
@@ -364,7 +367,7 @@ namespace UserInterface.GUI.OBD
         }
 
         private void clearDtcsButton_Click( object sender, System.EventArgs e ) {
-            if ( MessageBox.Show( "Do you want to clear all DTC:s from the ECU?\r\nNotice that this is a permanent action and can't be reversed.\r\nYou may want to save the DTC:s first if you haven't done that already.", "Clear DTC:s", MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2 ) == DialogResult.OK ) {
+            if ( MessageBox.Show( CLEAR_QUESTION, "Clear DTC:s", MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2 ) == DialogResult.OK ) {
                 iMessaging.queueMsg( null, new TxMsg( TxMsg.CLEAR_DTCS ) );
                 iMessaging.sendMsg();
                 Thread.Sleep( 600 );
@@ -568,7 +571,7 @@ namespace UserInterface.GUI.OBD
         }
 
         private void clearIso14229DtcsButton_Click(object sender, System.EventArgs e) {
-            if ( MessageBox.Show( "Do you want to clear all DTC:s from the ECU?\r\nNotice that this is a permanent action and can't be reversed.\r\nYou may want to save the DTC:s first if you haven't done that already.", "Clear DTC:s", MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2 ) == DialogResult.OK ) {
+            if ( MessageBox.Show( CLEAR_QUESTION, "Clear DTC:s", MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2 ) == DialogResult.OK ) {
                 // ClearDiagnosticInformation for all groups of DTCs.
                 iMessaging.queueMsg( null, new TxMsg( new byte[] { 0x14, 0xff, 0xff, 0xff } ) );
                 iMessaging.sendMsg();
