@@ -81,8 +81,7 @@ namespace CanApp.Tests
                 // A second ECU, supporting PIDs 04 and 05 of mode 01, for the PID browser.
                 File.AppendAllText(driver.ecuFile, "ecu 7E9\n01 00 = 41 00 18 00 00 00\n");
                 app.Show();
-                TreeNode node = find<TreeView>(app).Nodes.Cast<TreeNode>().Single(n => n.Text == "CanApp J2534 stand-in");
-                app.selectNode(node);
+                TreeNode node = adapterNode(app);
                 Control adapter = ((PanelTreeNode)node).userControl;
                 find<Button>(adapter, "openBT").PerformClick();
                 find<Button>(adapter, "detectButton").PerformClick();
@@ -164,8 +163,7 @@ namespace CanApp.Tests
             using (var app = start(out string dataDir, "advancedMode", "1"))
             {
                 app.Show();
-                TreeNode node = find<TreeView>(app).Nodes.Cast<TreeNode>().Single(n => n.Text == "CanApp J2534 stand-in");
-                app.selectNode(node);
+                TreeNode node = adapterNode(app);
                 Control adapter = ((PanelTreeNode)node).userControl;
                 find<Button>(adapter, "openBT").PerformClick();
                 var protocols = find<DataGridView>(adapter, "protocolsDgv");
@@ -191,11 +189,18 @@ namespace CanApp.Tests
             }
         }
 
-        /// <summary>Quick Open on the stand-in's node; returns the connection's node.</summary>
-        private static TreeNode quickOpen(ApplicationTree app)
+        /// <summary>The stand-in's node, selected.</summary>
+        private static TreeNode adapterNode(ApplicationTree app)
         {
             TreeNode node = find<TreeView>(app).Nodes.Cast<TreeNode>().Single(n => n.Text == "CanApp J2534 stand-in");
             app.selectNode(node);
+            return node;
+        }
+
+        /// <summary>Quick Open on the stand-in's node; returns the connection's node.</summary>
+        private static TreeNode quickOpen(ApplicationTree app)
+        {
+            TreeNode node = adapterNode(app);
             find<Button>(((PanelTreeNode)node).userControl, "quickOpenBT").PerformClick();
             Assert.True(waitFor(() => node.Nodes.Count == 1 && node.Nodes[0].Nodes.Count >= 3), "the connection's OBD views");
             return node.Nodes[0];
