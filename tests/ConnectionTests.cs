@@ -167,7 +167,11 @@ namespace CanApp.Tests
                 Assert.True(lat > speed && log[0][lat + 1] == "Lon", string.Join(",", log[0]));
                 Assert.Contains(log, row => row.Length > lat + 1 && row[rpm] == "1000" && row[lat].StartsWith("48.117") && row[lat + 1].StartsWith("11.51"));
 
-                var plot = (PlotDataPanel)((PanelTreeNode)c.connectionNode.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "Plot group 1")).userControl;
+                var plotNode = (PanelTreeNode)c.connectionNode.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "Plot group 1");
+                var plot = (PlotDataPanel)plotNode.userControl;
+                // After Stop the plot's page offers Print, Save image and Save CSV.
+                c.app.selectNode(plotNode);
+                Assert.Equal(3, plot.Controls.OfType<Button>().Count(b => b.Visible));
                 plot.saveData(c.dataDir.TrimEnd('/'));
                 string plotted = File.ReadAllText(Directory.GetFiles(c.dataDir, "Plot group 1*.csv").Single());
                 Assert.Contains("Engine RPM", plotted);

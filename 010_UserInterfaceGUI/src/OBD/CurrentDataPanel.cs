@@ -147,6 +147,7 @@ namespace UserInterface.GUI.OBD
                     owningNode.Nodes.Add(node);
                 }
                 plot.restart(t0);
+                plot.setViewButtonsVisible(false);
                 plotOf[key((byte)item.actualMode, item.pidItem.pid_int)] = plot;
             }
             dataRequester.pollInterval = (int)intervalUD.Value;
@@ -158,6 +159,9 @@ namespace UserInterface.GUI.OBD
         private void stop()
         {
             dataRequester.stopPlotting();
+            // The polled plots hold still now, so they offer Print, Save image and Save CSV.
+            foreach (PlotDataPanel plot in plotOf.Values)
+                plot.setViewButtonsVisible(true);
             startButton.Enabled = true;
             stopButton.Enabled = false;
         }
