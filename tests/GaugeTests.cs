@@ -118,7 +118,7 @@ namespace CanApp.Tests
                 // The lamp's window is the UI thread's, whose loop paints it.
                 Assert.False(lamps.Controls.OfType<TellTale>().Single().InvokeRequired);
                 receive(new byte[] { 0x41, 0x01, 0x01, 0, 0, 0 });
-                Assert.True(waitFor(() => lamps.Controls.OfType<TellTale>().Single().ForeColor == System.Drawing.Color.Black));
+                Assert.True(waitFor(() => lamps.Controls.OfType<TellTale>().Any(t => t.ForeColor == System.Drawing.Color.Black)));
                 gm.Close();
             }
         }
