@@ -32,6 +32,8 @@ namespace CanApp.CAN
             InitializeComponent();
             appendLoggingCB.Checked = appendLogging;
 
+            // Mono's InvokeRequired is false for a control without a handle, so it is made here, on the UI thread, while the form is not shown yet.
+            IntPtr handle = Handle;
             // Registration comes after InitializeComponent so incoming messages find the grid
             // already built.
             this.messageHandler.setRawReceiver(this);

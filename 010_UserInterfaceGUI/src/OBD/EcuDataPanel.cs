@@ -28,6 +28,8 @@ namespace UserInterface.GUI.OBD
             Controls.Add(simpleData);
             Controls.Add(getData);
             Controls.Add(save);
+            // Mono's InvokeRequired is false for a control without a handle, so it is made here, on the UI thread, while the view is hidden.
+            System.IntPtr handle = Handle;
         }
 
         /// <summary>Shows a reading: its row's value is updated, or a row is added for it.</summary>

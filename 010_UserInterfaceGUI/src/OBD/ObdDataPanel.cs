@@ -74,6 +74,8 @@ namespace UserInterface.GUI.OBD {
             this.ecus           = vehicle.ecus;
             this.dataFileDir    = dataFileDir;
             setApplicationTree(applicationTree);
+            // Mono's InvokeRequired is false for a control without a handle, so it is made here, on the UI thread, while the view is hidden.
+            IntPtr handle = Handle;
             
             iconPlot    = getImage("chart_curve.png");
             // An empty 16x16 bitmap leaves non-plottable rows blank. It is created here and

@@ -108,6 +108,8 @@ namespace UserInterface.GUI.OBD
             this.Anchor = ( (AnchorStyles)( ( ( ( AnchorStyles.Top | AnchorStyles.Bottom ) | AnchorStyles.Left ) | AnchorStyles.Right ) ) );
 
             maskByteTB.Text = "0x" + iso14229Mask.ToString( "x2" );
+            // Mono's InvokeRequired is false for a control without a handle, so it is made here, on the UI thread, while the view is hidden.
+            IntPtr handle = Handle;
 
             init();
 

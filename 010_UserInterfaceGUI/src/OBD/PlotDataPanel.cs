@@ -63,6 +63,8 @@ namespace UserInterface.GUI.OBD
             this.t0 = t0;
             this.pollInterval = pollInterval;
             InitializeComponent();
+            // Mono's InvokeRequired is false for a control without a handle, so it is made here, on the UI thread, while the view is hidden.
+            IntPtr handle = Handle;
 
             // Setting up legend functionality
             legend1 = new Legend ();
