@@ -181,6 +181,8 @@ namespace Gauges
 
             if (refreshThread != null)
             {
+                // It ends by itself after its sleep; Mono may crash aborting a waiting thread.
+                refreshThread.Join(sleepTime + 500);
                 refreshThread.Abort();
                 refreshThread.Interrupt();
                 refreshThread.Join(4000);
@@ -189,6 +191,8 @@ namespace Gauges
 
             if (pollThread != null)
             {
+                // It ends by itself after its sleep; Mono may crash aborting a waiting thread.
+                pollThread.Join(sleepTime + 500);
                 pollThread.Abort();
                 pollThread.Interrupt();
                 pollThread.Join(4000);

@@ -129,6 +129,8 @@ namespace Protocol
                 }
                 if (msgReceiverThread != null)
                 {
+                    // It ends by itself after its read timeout and idle sleep; Mono may crash aborting a waiting thread.
+                    msgReceiverThread.Join(timeout + 200 + 500);
                     iLogging.appendText("CAN Msg Receiver Thread aborting...\r\n");
                     msgReceiverThread.Abort();
                     iLogging.appendText("CAN Msg Receiver Thread interrupted...\r\n");

@@ -103,6 +103,9 @@ namespace Protocol
             doRun = false;
             try
             {
+                // Unless it is the caller, it ends after a handshake pause or a reply; Mono may crash aborting a waiting thread.
+                if (serialReceiverThread != Thread.CurrentThread)
+                    serialReceiverThread.Join(1000 + 500);
                 serialReceiverThread.Abort();
                 serialReceiverThread.Interrupt();
                 serialReceiverThread.Join(4000);

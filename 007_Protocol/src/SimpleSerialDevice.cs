@@ -374,6 +374,12 @@ namespace Protocol
       		connected = false;
       		if (initThread != null)
       		{
+      			// Woken, it ends by itself within a keep-alive pause; Mono may crash aborting a waiting thread.
+      			lock (lockObject)
+      			{
+      				Monitor.PulseAll(lockObject);
+      			}
+      			initThread.Join(3000 + 500);
       			initThread.Abort();
       			initThread.Interrupt();
       			initThread.Join(4000);

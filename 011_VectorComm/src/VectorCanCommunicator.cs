@@ -90,6 +90,8 @@ namespace VectorComm
             this.doRun = false;
             if (rxDataThread != null)
             {
+                // It ends by itself after its one second wait; Mono may crash aborting a waiting thread.
+                rxDataThread.Join(1000 + 500);
                 rxDataThread.Abort();
                 rxDataThread.Interrupt();
             }

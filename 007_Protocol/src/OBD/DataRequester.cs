@@ -156,6 +156,8 @@ itemsPerSsmRequest = 1;
       if (pollThread != null)
       {
         iLogging.appendText("Poll Thread stopping.\r\n");
+        // It ends by itself after its sleep of one interval; Mono may crash aborting a waiting thread.
+        pollThread.Join(pollInterval + 500);
         // Abort ends the loop even while it is blocked in Sleep or in sending; Join waits at most
         // four seconds.
         pollThread.Abort();

@@ -100,6 +100,11 @@ namespace Protocol.OBD {
             // Clears the queue without taking the lock the sender thread uses.
             sendList.Clear();
             if (sendMsgThread != null) {
+                // Woken, it ends by itself after its send delay at most; Mono may crash aborting a waiting thread.
+                lock (sendList) {
+                    Monitor.PulseAll(sendList);
+                }
+                sendMsgThread.Join(iPreferences.sendDelay + 500);
                 sendMsgThread.Abort();
                 sendMsgThread.Interrupt();
             }
