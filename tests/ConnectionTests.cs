@@ -1,10 +1,12 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using CanApp.CAN;
 using DeviceApi;
 using Protocol;
+using Protocol.OBD;
 using SharedObjects.Protocol;
 using UserInterface.GUI;
 using UserInterface.GUI.OBD;
@@ -178,6 +180,27 @@ namespace CanApp.Tests
                 Assert.Contains("1726", plotted);
                 Assert.Contains("1000", plotted);
             }
+        }
+
+        [Fact]
+        public void A_hidden_pid_list_filled_from_the_receive_thread_changes_its_grid_on_the_ui_thread()
+        {
+            var log = new TestLogging();
+            string dir = TestData.copy();
+            var ds = TestData.load(dir, log);
+            var ui = Thread.CurrentThread;
+            var pids = new ObdDataPanel();
+            pids.init(log, new MessagingEngine(log, new Prefs(), null, new RequestMatcher(log), 0, 0xF1, 0x7DF), null, 1, ds, ds.vehicles[0], dir);
+            DataGridView grid = find<DataGridView>(pids);
+            bool offThread = false;
+            grid.RowsAdded += (s, e) => offThread |= Thread.CurrentThread != ui;
+            grid.ColumnAdded += (s, e) => offThread |= Thread.CurrentThread != ui;
+            // As PidParser hands on a supported-PIDs reply (01 00: PIDs 0C and 0D) from the receive thread.
+            var receiver = new Thread(() => { pids.addDataItem(0x7E8, 0x41, 0, 0x00180000); pids.displayFields(); });
+            receiver.Start();
+            Assert.True(waitFor(() => !receiver.IsAlive));
+            Assert.True(grid.Columns.Contains("ecu_0"));
+            Assert.False(offThread);
         }
 
         [Fact]

@@ -62,6 +62,8 @@ namespace UserInterface.GUI.OBD {
             // Wired here, while the other grid events are wired in the designer. Without it the
             // custom comparers never run.
             this.dataGridView1.SortCompare += new DataGridViewSortCompareEventHandler(dataGridView1_SortCompare);
+            // Mono's InvokeRequired is false without a handle, so it is made here, on the UI thread, before the view is registered.
+            IntPtr handle = Handle;
             
             this.Anchor = (AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
         }
@@ -74,8 +76,6 @@ namespace UserInterface.GUI.OBD {
             this.ecus           = vehicle.ecus;
             this.dataFileDir    = dataFileDir;
             setApplicationTree(applicationTree);
-            // Mono's InvokeRequired is false for a control without a handle, so it is made here, on the UI thread, while the view is hidden.
-            IntPtr handle = Handle;
             
             iconPlot    = getImage("chart_curve.png");
             // An empty 16x16 bitmap leaves non-plottable rows blank. It is created here and
