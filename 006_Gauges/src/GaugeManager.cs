@@ -181,8 +181,8 @@ namespace Gauges
 
             if (refreshThread != null)
             {
-                // It ends by itself after its sleep; Mono may crash aborting a waiting thread.
-                refreshThread.Join(sleepTime + 500);
+                // It ends by itself after its sleep and its Invokes; Mono may crash aborting a waiting thread.
+                SharedObjects.Misc.Utils.joinThread(refreshThread, sleepTime + 500);
                 refreshThread.Abort();
                 refreshThread.Interrupt();
                 refreshThread.Join(4000);

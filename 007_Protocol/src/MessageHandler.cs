@@ -129,8 +129,8 @@ namespace Protocol
                 }
                 if (msgReceiverThread != null)
                 {
-                    // It ends by itself after its read timeout and idle sleep; Mono may crash aborting a waiting thread.
-                    msgReceiverThread.Join(timeout + 200 + 500);
+                    // It ends by itself after its read timeout, idle sleep and Invokes; Mono may crash aborting a waiting thread.
+                    Utils.joinThread(msgReceiverThread, timeout + 200 + 500);
                     iLogging.appendText("CAN Msg Receiver Thread aborting...\r\n");
                     msgReceiverThread.Abort();
                     iLogging.appendText("CAN Msg Receiver Thread interrupted...\r\n");

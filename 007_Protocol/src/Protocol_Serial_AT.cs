@@ -103,9 +103,13 @@ namespace Protocol
             doRun = false;
             try
             {
-                // Unless it is the caller, it ends after a handshake pause or a reply; Mono may crash aborting a waiting thread.
+                // Unless it is the caller, it ends after a handshake pause or the adapter's reply to ATH1 (set already, and
+                // best effort), which wakes its read, and its Invokes; Mono may crash aborting a waiting thread.
                 if (serialReceiverThread != Thread.CurrentThread)
-                    serialReceiverThread.Join(1000 + 500);
+                {
+                    try { serialPortHandler.write("ATH1\r"); } catch (Exception) { }
+                    Utils.joinThread(serialReceiverThread, 1000 + 500);
+                }
                 serialReceiverThread.Abort();
                 serialReceiverThread.Interrupt();
                 serialReceiverThread.Join(4000);

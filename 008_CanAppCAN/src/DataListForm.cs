@@ -275,8 +275,8 @@ namespace CanApp.CAN
             else
             {
                 doRun = false;
-                // It ends by itself after its sleep; Mono may crash aborting a waiting thread.
-                testMsgThread.Join((int)timeoutUD.Value + 500);
+                // It ends by itself after its sleep and its Invokes; Mono may crash aborting a waiting thread.
+                Utils.joinThread(testMsgThread, (int)timeoutUD.Value + 500);
                 testMsgThread.Abort();
                 testMsgThread.Interrupt();
                 testMsgThread.Join(4000);

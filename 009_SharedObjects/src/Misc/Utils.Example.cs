@@ -1222,5 +1222,22 @@ namespace SharedObjects.Misc
                 return (res);
             }
         }
+
+        /// <summary>
+        /// Waits up to ms milliseconds for the thread to end, handling the waiting thread's window
+        /// messages meanwhile: a thread that Invokes onto the UI thread can then finish its call
+        /// and end by itself while the UI thread waits for it.
+        /// </summary>
+        public static bool joinThread(System.Threading.Thread thread, int ms)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(ms);
+            while (!thread.Join(20))
+            {
+                if (DateTime.Now >= end)
+                    return false;
+                Application.DoEvents();
+            }
+            return true;
+        }
     }
 }
