@@ -1224,12 +1224,15 @@ namespace SharedObjects.Misc
         }
 
         /// <summary>
-        /// Waits up to ms milliseconds for the thread to end, handling the waiting thread's window
-        /// messages meanwhile: a thread that Invokes onto the UI thread can then finish its call
-        /// and end by itself while the UI thread waits for it.
+        /// Waits up to ms milliseconds for the thread to end. On the UI thread (the one with the
+        /// Windows Forms context) its messages are handled meanwhile: a thread that Invokes onto
+        /// it can then finish its call and end by itself. Other threads only join (a detection
+        /// thread that handled messages hung).
         /// </summary>
         public static bool joinThread(System.Threading.Thread thread, int ms)
         {
+            if (!(System.Threading.SynchronizationContext.Current is WindowsFormsSynchronizationContext))
+                return thread.Join(ms);
             DateTime end = DateTime.Now.AddMilliseconds(ms);
             while (!thread.Join(20))
             {
