@@ -103,8 +103,7 @@ namespace Protocol
             doRun = false;
             try
             {
-                // Unless it is the caller, it ends after a handshake pause or the adapter's reply to ATH1 (set already, and
-                // best effort), which wakes its read, and its Invokes; Mono may crash aborting a waiting thread.
+                // Unless it is the caller, it ends once the adapter's reply to ATH1 (already set) wakes its read; Mono may crash aborting a waiting thread.
                 if (serialReceiverThread != Thread.CurrentThread)
                 {
                     try { serialPortHandler.write("ATH1\r"); } catch (Exception) { }
