@@ -182,7 +182,7 @@ namespace Gauges
             if (refreshThread != null)
             {
                 // It ends by itself after its sleep and its Invokes; Mono may crash aborting a waiting thread.
-                SharedObjects.Misc.Utils.joinThread(refreshThread, sleepTime + 500);
+                Utils.joinThread(refreshThread, sleepTime + 500);
                 refreshThread.Abort();
                 refreshThread.Interrupt();
                 refreshThread.Join(4000);
