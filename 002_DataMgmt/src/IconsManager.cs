@@ -93,6 +93,7 @@ namespace DataMgmt
                 // direction.
                 gr.DrawImage(image, new Rectangle(5, 5, bm.Width - 5, bm.Height - 5));
             }
+            image.Dispose();
 
             dgvcc["iconImage"].Value = bm;
         }
@@ -121,10 +122,11 @@ namespace DataMgmt
 
             foreach (SharedObjects.Misc.XmlClass.icon item in iDataSource.icons)
             {
-                // The next generated key is one more than the count of existing KEY_BASE keys.
-                // With two such keys, the first new icon gets "_A3".
-                if (item.key.StartsWith(KEY_BASE))
-                    key++;
+                // The next generated key is one more than the highest numbered KEY_BASE key.
+                // With keys "_A1" and "_A5", the first new icon gets "_A6".
+                int n;
+                if (item.key.StartsWith(KEY_BASE) && int.TryParse(item.key.Substring(KEY_BASE.Length), out n) && n >= key)
+                    key = n + 1;
 
                 // Files already in the catalogue are dropped (exact, case-sensitive name match),
                 // so only uncatalogued files remain.
