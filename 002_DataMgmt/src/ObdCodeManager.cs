@@ -270,7 +270,7 @@ namespace DataMgmt
                     // Only the bare file name is stored, so the vehicle record resolves against
                     // dataFileDir. Reloading makes obdCodeFileAccess track that name before the
                     // vehicle list is persisted.
-                    vehicle.obdcodefile = Path.GetFileName(saveFileDialog1.FileName);
+                    vehicle.obdcodefile = Path.GetFileName(vehicle.obdcodefile);
                     obdCodeFileAccess.save(vehicle.obdcodefile);
                     obdCodeFileAccess = new ObdCodeFileAccess(iLogging, false, dataFileDir);
                     obdCodeFileAccess.loadObdCodes(vehicle.obdcodefile, false);
