@@ -298,6 +298,7 @@ namespace DataMgmt
 				}
 
 				iDataSource.pidgroups.Remove(pidgroupItem);
+				dirty = true;
 			}
 		}
 
@@ -343,7 +344,7 @@ namespace DataMgmt
 						&& pidRow != null
 						)
 					{
-						IList<pidgroup.pidlist.sensordata> sensorList = pidRow.sensors;
+						IList<pidgroup.pidlist.sensordata> sensorList = pidRow.sensors ?? new List<pidgroup.pidlist.sensordata>();
 
 						DataGridViewRowCollection sensorRows = sensorDataDgv.Rows;
 
@@ -701,7 +702,7 @@ namespace DataMgmt
 							sensorItem.unit = (string)cells["sensorUnits"].Value;
 							sensorItem.offset = offset;
 							// Convert.ToUInt32 turns a null cell into 0.
-							sensorItem.count = Convert.ToUInt32(cells["sensorBytecount"].Value);
+							try { sensorItem.count = Convert.ToUInt32(cells["sensorBytecount"].Value); } catch { }
 							sensorItem.startbit = (string)cells["sensorStartBit"].Value;
 							sensorItem.endbit = (string)cells["sensorEndBit"].Value;
 
@@ -865,7 +866,7 @@ namespace DataMgmt
 				}
 			}
 			// Marks unsaved only if at least one sensor was renumbered.
-			dirty = ix > 1;
+			if (ix > 1) dirty = true;
 		}
 
 		private void sensorDataDgv_SortCompare(object sender, DataGridViewSortCompareEventArgs e)
