@@ -467,24 +467,23 @@ namespace DataMgmt
         /// </summary>
         private void refreshConfigParameters(vehicle currentVehicle)
         {
-            if(currentVehicle.config != null)
+            DataGridViewRowCollection rows = configDgv.Rows;
+            foreach(DataGridViewRow row in rows)
             {
-                DataGridViewRowCollection rows = configDgv.Rows;
-                foreach(DataGridViewRow row in rows)
+                DataGridViewCellCollection cells = row.Cells;
+                cells["configItem"].Value = null;
+                cells["configValue"].Value = String.Empty;
+                if (currentVehicle.config == null)
+                    continue;
+                foreach(vehicle.configpars item in currentVehicle.config)
                 {
-                    DataGridViewCellCollection cells = row.Cells;
-                    cells["configItem"].Value = null;
-                    cells["configValue"].Value = String.Empty;
-                    foreach(vehicle.configpars item in currentVehicle.config)
+                    if(cells["configParam"].Value.Equals(item.name))
                     {
-                        if(cells["configParam"].Value.Equals(item.name))
-                        {
-                            cells["configItem"].Value = item;
-                            if (item.value == null || item.value.Trim().Length == 0)
-                                cells["configValue"].Value = String.Empty;
-                            else
-                                cells["configValue"].Value = item.value;
-                        }
+                        cells["configItem"].Value = item;
+                        if (item.value == null || item.value.Trim().Length == 0)
+                            cells["configValue"].Value = String.Empty;
+                        else
+                            cells["configValue"].Value = item.value;
                     }
                 }
             }
@@ -855,7 +854,7 @@ namespace DataMgmt
                 int columnIndex = e.ColumnIndex;
                 int rowIndex = e.RowIndex;
                 DataGridViewRowCollection rows = view.Rows;
-                if (rowIndex < rows.Count)
+                if (rowIndex >= 0 && rowIndex < rows.Count)
                 {
                     DataGridViewRow row = rows[rowIndex];
                     DataGridViewCellCollection cells = row.Cells;
@@ -1396,6 +1395,7 @@ namespace DataMgmt
                     item.name = "Copy of " + currentVehicle.name;
                     iDataSource.vehicles.Add(item);
                     addItemRow(vehicleRows, item);
+                    dirty = true;
                 }
             }
         }
