@@ -193,8 +193,9 @@ namespace DeviceApi.Serial
             if (openChannels.ContainsKey(ChannelID))
             {
                 // No data is produced; the call only blocks for the full timeout and reports
-                // success with the message count left as passed in.
+                // success with the message count set to zero.
                 Thread.Sleep(Timeout);
+                *pNumMsgs = 0;
                 return PassThruConstants.resultCode.STATUS_NOERROR;
             }
             return PassThruConstants.resultCode.ERR_INVALID_CHANNEL_ID;
@@ -269,10 +270,10 @@ namespace DeviceApi.Serial
         {
             if (openChannels.ContainsKey(ChannelID))
             {
-                // Mask, pattern and flow-control messages must all be non-null and carry at least
-                // four data bytes; DataSize, TxFlags and ProtocolID are taken from the mask
-                // message only.
-                activeFilters.Add(FilterIdCounter, new FilterItem(FilterIdCounter, (uint)FilterType, pMaskMsg->DataSize, parseMask(pMaskMsg), parseMask(pPatternMsg), parseMask(pFlowControlMsg), (uint)pMaskMsg->TxFlags, pMaskMsg->ProtocolID));
+                // Mask and pattern messages must be non-null and carry at least four data bytes;
+                // a missing flow-control message is stored as zero; DataSize, TxFlags and
+                // ProtocolID are taken from the mask message only.
+                activeFilters.Add(FilterIdCounter, new FilterItem(FilterIdCounter, (uint)FilterType, pMaskMsg->DataSize, parseMask(pMaskMsg), parseMask(pPatternMsg), pFlowControlMsg == null ? 0u : parseMask(pFlowControlMsg), (uint)pMaskMsg->TxFlags, pMaskMsg->ProtocolID));
                 *pMsgID = FilterIdCounter;
                 FilterIdCounter++;
                 return PassThruConstants.resultCode.STATUS_NOERROR;
