@@ -228,6 +228,11 @@ namespace Gauges {
         }
 
         private void okButton_Click(object sender, EventArgs e) {
+            if (pidgroup == null || pid == null || sensor == null
+                || (digitalPidgroup != null && (digitalPid == null || digitalSensor == null))) {
+                MessageBox.Show("Select a group, item and sensor.", "Data Failure", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return;
+            }
             gaugeitem.pidgroupid = pidgroup.id;
             gaugeitem.pid_int = pid.pid_int;
             gaugeitem.sensor_unit = sensor.unit;
@@ -289,6 +294,8 @@ namespace Gauges {
             itemCB.Items.Clear();
             sensorCB.Items.Clear();
             pidName = string.Empty;
+            pid = null;
+            sensor = null;
 
             if (pidgroup != null) {
                 updateItemCB(pidgroup, itemCB, gaugeitem.pid_int);
@@ -300,6 +307,8 @@ namespace Gauges {
             digitalItemCB.Items.Clear();
             digitalSensorCB.Items.Clear();
             digitalPidName = string.Empty;
+            digitalPid = null;
+            digitalSensor = null;
 
             if (digitalPidgroup != null) {
                 updateItemCB(digitalPidgroup, digitalItemCB, gaugeitem.digitalPid_int);
@@ -309,6 +318,7 @@ namespace Gauges {
         private void itemCB_SelectedIndexChanged(object sender, EventArgs e) {
             ComboBox cb = (ComboBox)sender;
             if (pidgroup != null && cb.SelectedIndex >= 0 && cb.SelectedIndex < cb.Items.Count) {
+                sensor = null;
                 pidName = itemCbChange(cb, ref pid, sensorCB, pidgroup.pids, gaugeitem);
             }
         }
@@ -316,6 +326,7 @@ namespace Gauges {
         private void digitalItemCB_SelectedIndexChanged(object sender, EventArgs e) {
             ComboBox cb = (ComboBox)sender;
             if (digitalPidgroup != null && cb.SelectedIndex >= 0 && cb.SelectedIndex < cb.Items.Count) {
+                digitalSensor = null;
                 digitalPidName = itemCbChange(cb, ref digitalPid, digitalSensorCB, digitalPidgroup.pids, gaugeitem);
             }
         }
