@@ -99,9 +99,10 @@ namespace Gauges
             }
 
             /// <summary>
-            /// Gauge number, telltale item, icon and startbit are not compared. addSensorMapItem
-            /// therefore treats two bindings of the same sensor in the same data set as one and
-            /// keeps only the first. obj is cast directly, so it must be a non-null SensorMapItem.
+            /// Telltale item and icon are not compared. addSensorMapItem therefore treats two
+            /// bindings of the same sensor and bit to the same gauge or group in the same data set
+            /// as one and keeps only the first. obj is cast directly, so it must be a non-null
+            /// SensorMapItem.
             /// </summary>
             public override bool Equals(object obj)
             {
@@ -109,7 +110,9 @@ namespace Gauges
                 return item.dataSet == dataSet && item.mode == mode && 
                     item.pid == pid &&
                     item.sensor.unit == sensor.unit &&
-                    item.sensor.offset == sensor.offset;
+                    item.sensor.offset == sensor.offset &&
+                    item.gauge == gauge &&
+                    item.sensor.startbit == sensor.startbit;
             }
         }
 
@@ -305,37 +308,36 @@ namespace Gauges
                 SensorMapItem item = sensorMap[i];
                 // OBD-II replies echo the request mode with 0x40 added, so masking with 0xBF maps
                 // a reply back to the mode stored at setup: 0x41 → 0x01, 0x62 → 0x22, 0xE0 → 0xA0.
-                // The first item matching mode, pid, unit, offset and data set wins. Startbit is
-                // not compared here.
+                // Every item matching mode, pid, unit, offset, startbit and data set is updated.
                 if (item.mode == (mode & 0xBf) &&
                     item.pid == pid &&
                     item.sensor.unit == sensor.unit &&
-                    item.sensor.offset == sensor.offset && item.dataSet == dataSet)
+                    item.sensor.offset == sensor.offset && item.dataSet == dataSet &&
+                    item.sensor.startbit == sensor.startbit)
                 {
                     index = (int) item.gauge;
                     telltaleItemValue = item.telltaleItemValue;
-                    break;
-                }
-            }
 
-            if (index >= 0)
-            {
-                lock (valueUpdateLockObject)
-                {
-                    switch (dataSet)
+                    if (index >= 0)
                     {
-                        case 2:
-                            digitalValues[index] = value;
-                            break;
-                        case 3:
-                            setTelltale(value, telltaleItemValue);
-                            break;
-                        default:
-                            values[index] = value;
-                            break;
+                        lock (valueUpdateLockObject)
+                        {
+                            switch (dataSet)
+                            {
+                                case 2:
+                                    digitalValues[index] = value;
+                                    break;
+                                case 3:
+                                    setTelltale(value, telltaleItemValue);
+                                    break;
+                                default:
+                                    values[index] = value;
+                                    break;
+                            }
+                            // Also set for telltales, so the value arrays are copied on that pass too.
+                            updatedValues = true;
+                        }
                     }
-                    // Also set for telltales, so the value arrays are copied on that pass too.
-                    updatedValues = true;
                 }
             }
         }
@@ -718,7 +720,8 @@ namespace Gauges
                     pidgroup pidgroup = getPidGroup(item.pidgroupid);
                     pidgroup.pidlist pid;
                     pidgroup.pidlist.sensordata sensor;
-                    getSensor(pidgroup, item.pid_int, item.sensor_unit, item.sensor_offset, item.sensor_bit.ToString(),
+                    getSensor(pidgroup, item.pid_int, item.sensor_unit, item.sensor_offset,
+                        (item.sensor_bit >= 0 ? item.sensor_bit.ToString() : null),
                         out pid, out sensor);
 
                     if (pid != null && sensor != null)
