@@ -504,8 +504,17 @@ itemsPerSsmRequest = 1;
               this.iDataLog.logGps(gpsData, DateTime.Now.Ticks);
             }
           }
-          catch (Exception)
+          catch (IOException)
           {
+            throw;
+          }
+          catch (Exception e)
+          {
+            iLogging.appendText("gpsThreadImplementation(): " + e.GetType().ToString() + ", " + e.Message + "\r\n");
+            if (!port.IsOpen)
+            {
+              break;
+            }
           }
         }
       }
