@@ -97,8 +97,10 @@ namespace Protocol.OBD {
 
         public void stopThread() {
             doRun = false;
-            // Clears the queue without taking the lock the sender thread uses.
-            sendList.Clear();
+            // Clears the queue under the lock the sender thread uses.
+            lock (sendList) {
+                sendList.Clear();
+            }
             if (sendMsgThread != null) {
                 // Woken, it ends by itself after its send delay at most; Mono may crash aborting a waiting thread.
                 lock (sendList) {
