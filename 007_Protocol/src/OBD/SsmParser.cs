@@ -186,8 +186,8 @@ namespace Protocol.OBD
                         uint i = 2;
                         // The loop starts at request byte 2 and reads 3 address bytes per pass. It
                         // stops when reply data runs out or fewer than 3 request bytes remain. If
-                        // a PID is not found in the data source, neither i nor data advances, so
-                        // the loop depends on every requested address being known.
+                        // a PID is not found in the data source, parsing of the rest of the reply
+                        // stops.
                         while (data != null && data.Length > 0 && (i + 3) <= requestData.message.payload.Length)
                         {
                             uint j = i;
@@ -217,6 +217,10 @@ namespace Protocol.OBD
                                     iLogging.appendText("Hmmm... Seems like we don't get more SSM data to process.\r\n");
                                     data = null;
                                 }
+                            }
+                            else
+                            {
+                                data = null;
                             }
                         }
                     }
@@ -368,7 +372,7 @@ namespace Protocol.OBD
         private void handleSsmInit(uint sourceAddress, byte[] payload)
         {
             // The length check needs 9 bytes: the mode byte, 3 size bytes, 5 identifier bytes, and
-            // at least one more. Bytes from offset 8 onward are passed on as sub-items.
+            // at least one more. Bytes from offset 9 onward are passed on as sub-items.
             if (payload.Length >= 9)
             {
                 byte[] initRespData = Utils.extractData(payload, 1);
@@ -379,7 +383,7 @@ namespace Protocol.OBD
                 // example, 15 02 50 08 50 gives "0x15 0250 0850".
                 string identifiers = string.Format("0x{0:x2} {1:x2}{2:x2} {3:x2}{4:x2}", initRespData[3], initRespData[4], initRespData[5], initRespData[6], initRespData[7]);    //5 bytes -> $15 $0250 $0850
 
-                byte[] subItems = Utils.extractData(payload, 8);
+                byte[] subItems = Utils.extractData(payload, 9);
 
                 foreach (ISsmPanel ssmPanel in ssmPanels)
                 {
