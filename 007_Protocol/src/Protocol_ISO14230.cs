@@ -79,6 +79,9 @@ namespace Protocol
                     iLogging.dispMsg("FAST_INIT", rxmsg);
                     messageHandler.errTestConnection(res, out errtext);
                     iLogging.appendText(errtext + "\r\n");
+                    if (res == PassThruConstants.resultCode.STATUS_NOERROR) {
+                        detectedProtocol = PROTOCOL_ISO14230;
+                    }
                 }
             }
 
@@ -101,10 +104,15 @@ namespace Protocol
                         iLogging.appendText("ISO 14230 detected.\r\n");
                         start();
                         break;
-                    // With an unknown keyword, detectedProtocol stays unknown and no keep-alive is
-                    // started. Later headers are then left unset.
+                    // With an unknown keyword and no successful fast init, detectedProtocol stays
+                    // unknown and no keep-alive is started. Later headers are then left unset.
                     default:
-                            iLogging.appendText("Unsupported keyword: 0x" + kw.ToString("x4") + ".\r\n");
+                            if (detectedProtocol == PROTOCOL_ISO14230) {
+                                iLogging.appendText("ISO 14230 detected.\r\n");
+                                start();
+                            } else {
+                                iLogging.appendText("Unsupported keyword: 0x" + kw.ToString("x4") + ".\r\n");
+                            }
                             break;
                 }
             } else {
@@ -131,6 +139,7 @@ namespace Protocol
                 addPayload(new byte[]{0xC1, 0x33, 0xF1, 0x81}, ref rxmsg);
             }
 
+            addChecksum(ref rxmsg);
             PassThruConstants.resultCode res = messageHandler.startPeriodicMessage(rxmsg, out keepAliveMsgId);
             iLogging.appendText("Keep alive msg started, res=" + res + ",  msgId=" + keepAliveMsgId + "\r\n");
 
