@@ -448,9 +448,10 @@ namespace Protocol
                             && VALID_HEX.IndexOf(spb.Substring(1, 1)) >= 0)
                         {
                             // Masking with 0xf can give up to 15 while protocolNames has only ten
-                            // entries.
+                            // entries; a number past them shows no name.
                             detectedProtocol = (Convert.ToUInt32(spb, 16) & 0xf);
-                            iEnableButtons.setProtocolInfo(protocolNames[detectedProtocol]);
+                            iEnableButtons.setProtocolInfo(detectedProtocol < protocolNames.Length
+                                ? protocolNames[detectedProtocol] : string.Empty);
                             expecting = false;
                         }
                         else if (spb.Length > 0 && spb.Substring(0, 1) == "0")
