@@ -624,7 +624,7 @@ namespace Protocol
 		
 		private void readChar()
 		{
-			int ch = serialPort1.ReadChar();
+			int ch = serialPort1.ReadByte();
 			handleChar(ch);
       	}
 
