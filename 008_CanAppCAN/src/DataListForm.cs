@@ -81,6 +81,16 @@ namespace CanApp.CAN
                 if (rows.Count > 1000)
                 {
                     rows.RemoveAt(0);
+                    Hashtable shiftedTable = new Hashtable();
+                    foreach (DictionaryEntry entry in addressTable)
+                    {
+                        int storedIndex = (int)entry.Value;
+                        if (storedIndex > 0)
+                        {
+                            shiftedTable.Add(entry.Key, storedIndex - 1);
+                        }
+                    }
+                    addressTable = shiftedTable;
                 }
 
                 int rowIndex = 0;
@@ -117,6 +127,7 @@ namespace CanApp.CAN
 
         private void DataListForm_FormClosing(object sender, FormClosingEventArgs e)
         {
+            doRun = false;
             stopHandler();
         }
 
@@ -270,6 +281,7 @@ namespace CanApp.CAN
                 testMsgThread =
                     new System.Threading.Thread(new System.Threading.ThreadStart(testThread));
                 testMsgThread.Name = "Test Msg";
+                testMsgThread.IsBackground = true;
                 testMsgThread.Start();
             }
             else
