@@ -411,13 +411,13 @@ namespace SharedObjects.CAN.Objects
 						lock( sendQueue )
 						{
 							// Byte 1 is the block size and byte 2 the separation time in ms. A
-							// block size of zero drops every queued frame.
+							// block size of zero lets every remaining frame go without another CTS.
 							txBlockSize = data0[p0++];
 							this.separationTime = data0[p0++];
 							if( txBlockSize == 0 )
 							{
-								this.sendQueue.Clear();
-								this.iLogging.appendTextLn( "Peer indicated BlockSize of zero - cancelling transfer." );
+								txBlockSize = uint.MaxValue;
+								Monitor.PulseAll( sendQueue );
 							}
 							else
 							{
