@@ -25,9 +25,9 @@ namespace SharedObjects.DataLogging.Objects
 
 			// Latitude is ddmm.mmmm: two degree digits plus minutes over 60, e.g. "4807.038" gives
 			// 48 + 7.038/60 = 48.1173.
-			double l = safeParse(lat.Substring(0, 2)) + safeParse(lat.Substring(2)) / 60.0;
+			double l = lat.Length >= 2 ? safeParse(lat.Substring(0, 2)) + safeParse(lat.Substring(2)) / 60.0 : 0.0;
 			// Longitude uses three degree digits, e.g. "01131.000" gives 11 + 31/60 = 11.5167.
-			double l1 = safeParse(lon.Substring(0, 3)) + safeParse(lon.Substring(3)) / 60.0;
+			double l1 = lon.Length >= 3 ? safeParse(lon.Substring(0, 3)) + safeParse(lon.Substring(3)) / 60.0 : 0.0;
 			// Anything other than "N" or "E" is treated as south or west and negated, including an
 			// empty field.
 			if (latNS == "N")
