@@ -364,6 +364,10 @@ namespace UserInterface.GUI
         public void initFail()
         {
             MessageBox.Show("Initialization failed handshake with device.", "Failure.", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            if (messageHandler != null)
+            {
+                messageHandler.stopThread();
+            }
             disconnect();
         }
 
@@ -662,6 +666,12 @@ namespace UserInterface.GUI
                     else
                     {
                         Cursor = Cursors.Default;
+                        connectBT.Enabled = true;
+                        connectionFlags.Enabled = true;
+                        checksumCB.Enabled = true;
+                        speedCB.Enabled = true;
+                        ecus.Enabled = true;
+                        configParams.ReadOnly = false;
                     }
                 }
                 catch (Exception e)
@@ -1210,6 +1220,7 @@ namespace UserInterface.GUI
                 owningNode.Nodes.Remove(ssmNode);
                 ssmNode = null;
             }
+            ssmDataPanel = null;
 
             if (dtcIso14229Node != null)
             {
