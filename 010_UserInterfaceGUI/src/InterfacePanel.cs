@@ -79,15 +79,13 @@ namespace UserInterface.GUI
             this.refreshSerialPortInfo(null);
             this.init();
 
-            // At this point vehicleCB is still empty and SelectedIndex is -1, so only the general
-            // code file is loaded here. The vehicle-specific codes are added when the user later
-            // picks a vehicle.
-            this.loadObdCodes();
             this.reloadVehicles();
             // Must follow reloadVehicles(), because it selects by index into the items just added.
             // Setting SelectedIndex here does not save a preference, since the vehicle handler
             // acts only when the combo box is focused.
             this.setPreferredVehicle();
+            // Loaded after the preferred vehicle is selected, so its specific code file is included.
+            this.loadObdCodes();
 
             this.toolTip1.SetToolTip(this.quickOpenBT, "Connect to the vehicle using the default values.");
             this.toolTip1.SetToolTip(this.openBT, "Connect to the vehicle step by step allowing for manual control of the process.");
@@ -504,6 +502,9 @@ namespace UserInterface.GUI
                     // return false.
                     MessageBox.Show("Open Failed!\r\n" + e.Message + "\r\n" + e.StackTrace, "Error", MessageBoxButtons.OK, MessageBoxIcon.Stop);
                 }
+
+                if (!res)
+                    vehicleCB.Enabled = true;
 
             }
 
