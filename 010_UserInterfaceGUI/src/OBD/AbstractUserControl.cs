@@ -218,7 +218,7 @@ namespace UserInterface.GUI.OBD
 
                     // Check if the frame number was none: Standard single frame OBD response
                     //                                  : Or a multi frame that's been merged
-                    if (frameNumber == -1)
+                    if (frameNumber == -1 && ecuData[sourceAddress].userControl is EcuDataPanel)
                     {
                         // Yep, just set it to the data panel
                         dataPanel = (EcuDataPanel)ecuData[sourceAddress].userControl;
