@@ -53,7 +53,7 @@ namespace UserInterface.GUI.OBD.Data
                     // is started. An empty table adds no control.
                     if (rows++ > 66)
                     {
-                        rows = 0;
+                        rows = 1;
                         printControls.Add(newSimpleData);
                         newSimpleData = new SimpleData(this.iLogging, string.Empty);
                         newSimpleDataDgv = newSimpleData.simpleDataDgv1;
