@@ -194,7 +194,7 @@ namespace UserInterface.GUI.OBD
 
 				case 0x0A:
 					result = (double)((double)value / (double)8192);
-					unit = "mV";
+					unit = "V";
 					break;
 
 				case 0x0B:
@@ -636,7 +636,8 @@ namespace UserInterface.GUI.OBD
 					bitmap = bitmap << 8 | pidPayload[ (int)i ] & 0xFF;
 				}
 				// Each support page covers 0x20 ids, so each page names the next one up to 0xE0.
-				// Any other pid leaves nextPid at 0, which ends the chain.
+				// Any other pid leaves nextPid at 0, which ends the chain, and so does a clear lowest
+				// bit, which says the next page is not supported.
 				byte nextPid = 0x00;
 				switch( pid )
 				{
@@ -662,6 +663,8 @@ namespace UserInterface.GUI.OBD
 						nextPid = 0xE0;
 						break;
 				}
+				if( ( bitmap & 0x01 ) == 0 )
+					nextPid = 0x00;
 				updateObdDataPanels( srcAddress, mode_int, pid, bitmap, nextPid );
 
 				// Queues a mode 0x06 request for the next page. A false return marks that a
