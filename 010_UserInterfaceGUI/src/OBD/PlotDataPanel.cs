@@ -24,7 +24,7 @@ namespace UserInterface.GUI.OBD
     {
         private const string LEGEND_NAME = "Legend";
         private const string ALLOWED_CHARS = " _()°%÷0123456789abcdefghijklmnopqrstuvwxyzåäöüøæñABCDEFGHIJKLMNOPQRSTUVWXYZÅÄÖÜØÆÑ";
-        static readonly string[] extensions = { ".png", ".gif", ".bmp", ".jpg", ".tiff", ".emf", ".wmf", ".exif" };
+        static readonly string[] extensions = { ".png", ".gif", ".bmp", ".jpg", ".tiff", ".emf", ".wmf", ".exif", ".jpeg", ".tif" };
 
         private long t0;
         private Legend legend1;
@@ -215,8 +215,7 @@ namespace UserInterface.GUI.OBD
         /// <summary>
         /// The returned index must match the case numbers in writeToFile's switch, so the order of
         /// extensions and the cases must change together. An unknown extension gets ".png" appended
-        /// and maps to 0. Because ".jpeg" and ".tif" are not in the list, a name like "a.jpeg"
-        /// becomes "a.jpeg.png".
+        /// and maps to 0. For example, a name like "a.txt" becomes "a.txt.png".
         /// </summary>
         private static int getFileExtensionNumber(ref string fileName)
         {
@@ -272,6 +271,12 @@ namespace UserInterface.GUI.OBD
                             break;
                         case 7:
                             bmp.Save(fileStream, System.Drawing.Imaging.ImageFormat.Exif);
+                            break;
+                        case 8:
+                            bmp.Save(fileStream, System.Drawing.Imaging.ImageFormat.Jpeg);
+                            break;
+                        case 9:
+                            bmp.Save(fileStream, System.Drawing.Imaging.ImageFormat.Tiff);
                             break;
                     }
                 }
@@ -361,8 +366,8 @@ namespace UserInterface.GUI.OBD
             foreach (KeyValuePair<int, DataPoint[]> keyValuePair in mappedData)
             {
                 DataPoint[] points = keyValuePair.Value;
-                // The time column is taken from the point in the first column of the row.
-                streamWriter.Write(points[0].XValue.ToString(CultureInfo.CurrentCulture));
+                // The time column is taken from the point in the first filled column of the row.
+                streamWriter.Write(Array.Find(points, p => p != null).XValue.ToString(CultureInfo.CurrentCulture));
                 foreach (DataPoint point in points)
                 {
                     streamWriter.Write(csvSep);
@@ -580,9 +585,9 @@ namespace UserInterface.GUI.OBD
             PrintDialog printDialog = new PrintDialog();
             try
             {
+                printDialog.Document = printDocument1;
                 if (printDialog.ShowDialog() == DialogResult.OK)
                 {
-                    printDialog.Document = printDocument1;
                     // StandardPrintController prints without showing a progress dialog.
                     printDocument1.PrintController = new System.Drawing.Printing.StandardPrintController();
                     printDocument1.PrintPage += new System.Drawing.Printing.PrintPageEventHandler(printPage);
