@@ -735,6 +735,7 @@ namespace UserInterface.GUI
         private void obdCodeDatabaseURI_Validated(object sender, EventArgs e)
         {
             obdCodeDatabase = obdCodeDatabaseURI.Text;
+            setPreference(OBD_URI, obdCodeDatabase);
         }
 
         private void uriTestButton_Click(object sender, EventArgs e)
