@@ -60,12 +60,18 @@ namespace VectorComm
 
         public void addDataReceiver(IDataReceiver iDataReceiver)
         {
-            iDataReceiverList.Add(iDataReceiver);
+            lock (iDataReceiverList)
+            {
+                iDataReceiverList.Add(iDataReceiver);
+            }
         }
 
         public void removeDataReceiver(IDataReceiver iDataReceiver)
         {
-            iDataReceiverList.Remove(iDataReceiver);
+            lock (iDataReceiverList)
+            {
+                iDataReceiverList.Remove(iDataReceiver);
+            }
         }
 
         public void startCan()
@@ -116,9 +122,9 @@ namespace VectorComm
                         // wait a little bit between sends, so we don't overwhelm the "can channel"
                         Thread.Sleep((int)delay);
                     }
-                    // The time is taken before the sleep, so the next send measures its spacing
-                    // from the start of this call.
-                    t0 = now;
+                    // The time is taken after the sleep, so the next send measures its spacing
+                    // from when this frame goes out.
+                    t0 = DateTime.Now.Ticks;
 
                     UInt64 data = 0x0000000000000000;
                     // An empty array still sends a frame with dlc 0; more than 8 bytes sends
@@ -199,7 +205,12 @@ namespace VectorComm
             // receiver.
             byte[] buffer = new byte[receivedEvent.tagData.can_Msg.dlc];
             Array.Copy(receivedEvent.tagData.can_Msg.data, buffer, receivedEvent.tagData.can_Msg.dlc);
-            foreach (IDataReceiver iDataReceiver in iDataReceiverList)
+            IList<IDataReceiver> receivers;
+            lock (iDataReceiverList)
+            {
+                receivers = new List<IDataReceiver>(iDataReceiverList);
+            }
+            foreach (IDataReceiver iDataReceiver in receivers)
             {
                 ushort flags = receivedEvent.tagData.can_Msg.flags;
                 UInt64 res1 = receivedEvent.tagData.can_Msg.res1;
