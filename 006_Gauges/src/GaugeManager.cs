@@ -472,6 +472,7 @@ namespace Gauges
                 graph.DrawImage(image,
                     new Rectangle(5, 5, b.Width - 5, b.Height - 5));
             }
+            image.Dispose();
             dgvcc["telltaleIcon"].Value = b;
         }
 

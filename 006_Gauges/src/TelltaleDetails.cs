@@ -471,6 +471,7 @@ namespace Gauges
                     float ratio = 0.90f;
                     int w = iconPictureBox.Height, h = iconPictureBox.Width;
                     Bitmap resized = Utils.getScaledImage (icon, w, h, ratio);
+                    icon.Dispose ();
                     iconPictureBox.Image = resized;
                 } catch {
                     MessageBox.Show ("Unable to open icon file '" + this.dataFileDir + "Icons\\" + newFile + "'", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
