@@ -346,6 +346,8 @@ namespace Gauges
             itemCB.Items.Clear ();
             sensorLB.Items.Clear ();
             pidName = string.Empty;
+            pid = null;
+            sensor = null;
             // itemCB was just cleared, so its parallel list is rebuilt from empty to keep indexes
             // aligned.
             pidgrouppids = new List<pidgroup.pidlist> ();
@@ -378,6 +380,7 @@ namespace Gauges
                     // The list is filled by itemCbChange in the same order as sensorLB, which
                     // sensorLB_SelectedIndexChanged relies on.
                     pidsensors = new List<pidgroup.pidlist.sensordata> ();
+                    sensor = null;
                     pidName = itemCbChange (itemCB, sensorLB, pidgrouppids, telltaleitem, ref pid, pidsensors);
                 }
             }
