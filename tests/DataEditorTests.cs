@@ -102,6 +102,8 @@ namespace CanApp.Tests
         {
             TestLogging log;
             var ds = load(out log);
+            // A catalogue whose only generated key is the second one, as after the first was deleted.
+            ds.icons[0].key = "_A2";
             File.Copy(dir + "Icons/oil.png", dir + "Icons/low_fuel.png");
             IconsManager editor = null;
             using (script(okMessageBox()))
@@ -111,8 +113,9 @@ namespace CanApp.Tests
                 editor.Show();
                 find<Button>(editor, "saveButton").PerformClick();
             }
-            var icon = TestData.load(dir, log).icons.Single(i => i.file == "low_fuel.png");
-            Assert.Equal("Low fuel", icon.description);
+            var icons = TestData.load(dir, log).icons;
+            Assert.Equal("Low fuel", icons.Single(i => i.file == "low_fuel.png").description);
+            Assert.Equal(icons.Count, icons.Select(i => i.key).Distinct().Count());
         }
 
         [Fact]

@@ -124,6 +124,26 @@ namespace CanApp.Tests
         }
 
         [Fact]
+        public void Two_gauges_on_one_sensor_both_move()
+        {
+            ModeParser modeParser; string dir; DataSource.DataSourceImplementation ds;
+            using (var gm = manager(out modeParser, out dir, out ds))
+            {
+                // The speed gauge shows the engine speed too, undivided.
+                ds.gauges[0].pid_int = 0x0C;
+                ds.gauges[0].sensor_unit = "rpm";
+                MainWindowTests.find<Button>(gm, "showGaugesButton").PerformClick();
+                var form = Application.OpenForms.OfType<GaugeForm1>().Single();
+                var parser = new Thread(() => modeParser.receiveMessageData(new byte[] { 0x41, 0x0C, 0x1A, 0xF8 }, 0x7E8, 6));
+                parser.Start();
+                parser.Join();
+                Assert.True(waitFor(() => Math.Abs(MainWindowTests.find<AquaGauge>(form, "aquaGauge1a").Value - 1726F) < 0.01F
+                    && Math.Abs(MainWindowTests.find<AquaGauge>(form, "aquaGauge1b").Value - 1.726F) < 0.001F));
+                gm.Close();
+            }
+        }
+
+        [Fact]
         public void The_gauge_and_telltale_editors_save_to_their_files()
         {
             ModeParser modeParser; string dir; DataSource.DataSourceImplementation ds;

@@ -1,5 +1,9 @@
 using System.Linq;
+using System.Threading.Tasks;
 using Protocol.OBD;
+using SharedObjects.GUI.SSM;
+using SharedObjects.Misc.Objects;
+using SharedObjects.Protocol;
 using SharedObjects.Misc;
 using Xunit;
 using static SharedObjects.Misc.XmlClass;
@@ -96,6 +100,34 @@ namespace CanApp.Tests
             Assert.Contains("Received PID '0x99' is not configured.", log.text);
             Assert.Empty(readings.values);
             Assert.Empty(readings.other);
+        }
+
+        private class SsmPanel : ISsmPanel
+        {
+            public byte[] capBytes;
+            public void handleSsmInitResponse(uint srcAddress, uint ssmid, string romid, byte[] capBytes) { this.capBytes = capBytes; }
+        }
+
+        [Fact]
+        public void SsmParser_passes_the_capability_bytes_after_the_rom_id_and_stops_at_an_address_it_does_not_know()
+        {
+            var log = new TestLogging();
+            var parser = new SsmParser(log, TestData.load(TestData.copy(), log, 1));
+            var readings = new Readings();
+            parser.addDataPresentation(readings);
+            var panel = new SsmPanel();
+            parser.addSsmPanel(panel);
+            bool popNext = false;
+
+            parser.parse(0xEA, new byte[] { 0xEA, 0x00, 0x00, 0x20, 0x15, 0x02, 0x50, 0x08, 0x50, 0xE1, 0x0B, 0x2C },
+                new RequestData(null, 0xAA, null, new TxMsg(0xAA)), ref popNext, 0x7E8, 6);
+            Assert.Equal(new byte[] { 0xE1, 0x0B, 0x2C }, panel.capBytes);
+
+            // Coolant at 0x000008, then 0x000099, which no pid group holds.
+            var read = new RequestData(null, 0xA8, null, new TxMsg(0xA8, 0x00, 0x00, 0x00, 0x08, 0x00, 0x00, 0x99));
+            var parse = Task.Run(() => parser.parse(0xE8, new byte[] { 0xE8, 0x7B, 0x10 }, read, ref popNext, 0x7E8, 6));
+            Assert.True(parse.Wait(5000), "the reply is parsed to its end");
+            Assert.Equal(83.0, readings.values.Single().value, 3);
         }
     }
 }

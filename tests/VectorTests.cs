@@ -1,9 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using DeviceApi;
 using DeviceApi.J2534;
 using SharedObjects.Api;
+using SharedObjects.CAN;
+using SharedObjects.CAN.Objects;
 using Xunit;
 
 namespace CanApp.Tests
@@ -35,6 +39,36 @@ namespace CanApp.Tests
 
                 connection.Gl_PassThruDisconnect();
                 device.Gl_PassThruClose();
+            }
+        }
+
+        /// <summary>Keeps the frames that the session layer sends.</summary>
+        private class Link : ICanCommunicator
+        {
+            public readonly List<byte[]> frames = new List<byte[]>();
+            public long frameSpacing { get; set; }
+            public void addDataReceiver(IDataReceiver iDataReceiver) { }
+            public void removeDataReceiver(IDataReceiver iDataReceiver) { }
+            public void send(uint id, byte[] bytes) { lock (frames) frames.Add(bytes); }
+            public void startCan() { }
+            public void stopCan() { }
+            public void Dispose() { }
+            public int count { get { lock (frames) return frames.Count; } }
+        }
+
+        [Fact]
+        public void A_flow_control_with_block_size_zero_lets_every_consecutive_frame_go()
+        {
+            var link = new Link();
+            using (var session = new SessionLayer(new TestLogging(), new Prefs(), 0x7E8, 0x7F0, true))
+            {
+                session.setCanCommunicator(link);
+                // 20 bytes: a first frame and two consecutive frames.
+                session.sendData(0x7E0, Enumerable.Range(1, 20).Select(b => (byte)b).ToList(), 20);
+                SpinWait.SpinUntil(() => link.count > 0, 2000);
+                Assert.Equal(0x10, link.frames[0][0] & 0xF0);
+                session.receiveData(0x7E8, new byte[] { 0x30, 0x00, 0x00 }, 0, 0, 0);
+                Assert.True(SpinWait.SpinUntil(() => link.count == 3, 2000), link.count + " frames");
             }
         }
 
