@@ -153,284 +153,284 @@ namespace UserInterface.GUI.OBD
 			{
 				#region unitId = 1 to 57
 				case 0x01:
-					result = (double)((double)value);
+					result = value;
 					break;
 
 				case 0x02:
-					result = (double)((double)value / (double)10);
+					result = value / 10.0;
 					break;
 
 				case 0x03:
-					result = (double)((double)value / (double)100);
+					result = value / 100.0;
 					break;
 
 				case 0x04:
-					result = (double)((double)value / (double)1000);
+					result = value / 1000.0;
 					break;
 
 				case 0x05:
-					result = (double)((double)value / (double)32768);
+					result = value / 32768.0;
 					break;
 
 				case 0x06:
 					// 3276.8 is 32768 / 10, so a raw 32768 gives 10.0.
-					result = (double)((double)value / (double)3276.8);
+					result = value / 3276.8;
 					break;
 
 				case 0x07:
-					result = (double)((double)value / (double)4);
+					result = value / 4.0;
 					unit = "rpm";
 					break;
 
 				case 0x08:
-					result = (double)((double)value / (double)100);
+					result = value / 100.0;
 					unit = "km/h";
 					break;
 
 				case 0x09:
-					result = (double)((double)value);
+					result = value;
 					unit = "km/h";
 					break;
 
 				case 0x0A:
-					result = (double)((double)value / (double)8192);
+					result = value / 8192.0;
 					unit = "V";
 					break;
 
 				case 0x0B:
-					result = (double)((double)value / (double)1000);
+					result = value / 1000.0;
 					unit = "V";
 					break;
 
 				case 0x0C:
-					result = (double)((double)value / (double)100);
+					result = value / 100.0;
 					unit = "V";
 					break;
 
 				case 0x0D:
-					result = (double)((double)value / (double)256);
+					result = value / 256.0;
 					unit = "mA";
 					break;
 
 				case 0x0E:
-					result = (double)((double)value / (double)1000);
+					result = value / 1000.0;
 					unit = "A";
 					break;
 
 				case 0x0F:
-					result = (double)((double)value / (double)100);
+					result = value / 100.0;
 					unit = "A";
 					break;
 
 				case 0x10:
-					result = (double)((double)value);
+					result = value;
 					unit = "ms";
 					break;
 
 				case 0x11:
-					result = (double)((double)value / (double)10);
+					result = value / 10.0;
 					unit = "ms";
 					break;
 
 				case 0x12:
-					result = (double)((double)value);
+					result = value;
 					unit = "s";
 					break;
 
 				case 0x13:
-					result = (double)((double)value);
+					result = value;
 					unit = "mOhm";
 					break;
 
 				case 0x14:
-					result = (double)((double)value);
+					result = value;
 					unit = "Ohm";
 					break;
 
 				case 0x15:
-					result = (double)((double)value);
+					result = value;
 					unit = "kOhm";
 					break;
 
 				case 0x16:
-					result = (double)((double)value / (double)10);
+					result = value / 10.0;
 					unit = "°C";
 					break;
 
 				case 0x17:
-					result = (double)((double)value / (double)100);
+					result = value / 100.0;
 					unit = "kPa";
 					break;
 
 				case 0x18:
-					result = (double)((double)value / (double)85.47);
+					result = value / 85.47;
 					unit = "kPa";
 					break;
 
 				case 0x19:
-					result = (double)((double)value * (double)0.079);
+					result = value * 0.079;
 					unit = "kPa";
 					break;
 
 				case 0x1A:
-					result = (double)((double)value);
+					result = value;
 					unit = "kPa";
 					break;
 
 				case 0x1B:
-					result = (double)((double)value * (double)10);
+					result = value * 10.0;
 					unit = "kPa";
 					break;
 
 				case 0x1C:
-					result = (double)((double)value / (double)100);
+					result = value / 100.0;
 					unit = "°";
 					break;
 
 				case 0x1D:
-					result = (double)((double)value / (double)2);
+					result = value / 2.0;
 					unit = "°";
 					break;
 
 				case 0x1E:
-					result = (double)((double)value / (double)32768);
+					result = value / 32768.0;
 					unit = "lambda";
 					break;
 
 				case 0x1F:
-					result = (double)((double)value / (double)20);
+					result = value / 20.0;
 					unit = "Air/Fuel ratio.";
 					break;
 
 				case 0x20:
-					result = (double)((double)value / (double)256);
+					result = value / 256.0;
 					unit = string.Empty;
 					break;
 
 				case 0x21:
-					result = (double)((double)value / (double)1000);
+					result = value / 1000.0;
 					unit = "Hz";
 					break;
 
 				case 0x22:
-					result = (double)((double)value);
+					result = value;
 					unit = "Hz";
 					break;
 
 				case 0x23:
-					result = (double)((double)value);
+					result = value;
 					unit = "kHz";
 					break;
 
 				case 0x24:
-					result = (double)((double)value);
+					result = value;
 					unit = "counts";
 					break;
 
 				case 0x25:
-					result = (double)((double)value);
+					result = value;
 					unit = "km";
 					break;
 
 				case 0x26:
-					result = (double)((double)value / (double)10000);
+					result = value / 10000.0;
 					unit = "V/ms";
 					break;
 
 				case 0x27:
-					result = (double)((double)value / (double)100);
+					result = value / 100.0;
 					unit = "g/s";
 					break;
 
 				case 0x28:
-					result = (double)((double)value);
+					result = value;
 					unit = "g/s";
 					break;
 
 				case 0x29:
-					result = (double)((double)value / (double)4);
+					result = value / 4.0;
 					unit = "Pa/s";
 					break;
 
 				case 0x2A:
-					result = (double)((double)value / (double)1000);
+					result = value / 1000.0;
 					unit = "kg/h";
 					break;
 
 				case 0x2B:
-					result = (double)((double)value);
+					result = value;
 					unit = string.Empty;
 					break;
 
 				case 0x2C:
-					result = (double)((double)value / (double)100);
+					result = value / 100.0;
 					unit = "g/cyl";
 					break;
 
 				case 0x2D:
-					result = (double)((double)value / (double)100);
+					result = value / 100.0;
 					unit = "mg/stroke";
 					break;
 
 				case 0x2E:
-					result = (double)((double)value);
+					result = value;
 					unit = string.Empty;
 					break;
 
 				case 0x2F:
-					result = (double)((double)value / (double)100);
+					result = value / 100.0;
 					unit = "%";
 					break;
 
 				case 0x30:
-					result = (double)((double)value / (double)655.36);
+					result = value / 655.36;
 					unit = "%";
 					break;
 
 				case 0x31:
-					result = (double)((double)value / (double)1000);
+					result = value / 1000.0;
 					unit = "l";
 					break;
 
 				case 0x32:
-					result = (double)((double)value / (double)32768);
+					result = value / 32768.0;
 					unit = "inch/bit";
 					break;
 
 				case 0x33:
-					result = (double)((double)value / (double)4096);
+					result = value / 4096.0;
 					unit = "Air/Fuel ratio";
 					break;
 
 				case 0x34:
-					result = (double)((double)value);
+					result = value;
 					unit = "min";
 					break;
 
 				case 0x35:
-					result = (double)((double)value / (double)100);
+					result = value / 100.0;
 					unit = "%";
 					break;
 
 				case 0x36:
-					result = (double)((double)value / (double)100);
+					result = value / 100.0;
 					unit = "g";
 					break;
 
 				case 0x37:
-					result = (double)((double)value / (double)10);
+					result = value / 10.0;
 					unit = "g";
 					break;
 
 				case 0x38:
-					result = (double)((double)value);
+					result = value;
 					unit = "g";
 					break;
 
 				case 0x39:
 					// The reading is centred on 0x8000, so 0x8000 gives 0.00 %, 0x8064 gives 1.00
 					// % and 0x7F9C gives -1.00 %.
-					result = (double)((double)(value - 0x8000) / (double)100);
+					result = (value - 0x8000) / 100.0;
 					unit = "%";
 					break;
 				#endregion
