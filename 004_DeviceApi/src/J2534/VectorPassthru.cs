@@ -121,7 +121,7 @@ namespace DeviceApi.J2534 {
         public unsafe PassThruConstants.resultCode PassThruOpen(void* pName, int* pDeviceID) {
             PassThruConstants.resultCode retVal = PassThruConstants.resultCode.ERR_DEVICE_NOT_CONNECTED;
             try {
-                sessionLayer = new SessionLayer(iLogging, iPreferences, (uint)0x7e8, (uint)0x7F0, true);
+                sessionLayer = new SessionLayer(iLogging, iPreferences, 0x7e8, 0x7F0, true);
                 sessionLayer.addPresentationLayer(this);
                 sessionLayer.setCanCommunicator(vectorCanCommunicator);
                 vectorCanCommunicator.startCan();
