@@ -509,7 +509,7 @@ namespace Protocol
 				long ts = DateTime.Now.Ticks;
 				// The delta is in milliseconds (ticks are 100 ns). A gap over 200 ms starts a new
 				// log line and also feeds the W timings.
-				delta = (ts - lastReadTs) / 10000;
+				delta = (ts - lastReadTs) / SharedObjects.Misc.Utils.TICKS_PER_MILLISECOND;
 		        if (delta > 200) 
 		        {
 		          iTextLogging.appendText("\r\n");
@@ -984,7 +984,7 @@ namespace Protocol
 		// per bit in ticks (100 ns units). If sleeps overrun, for example 6720 ms in total, the
 		// bit length is 210 ms and the corrected delay is 200 - (210 - 200) = 190 ms.
 		long fiveBaudBitLength = (t1 - t0) / bitCount;
-        long fmtFullPeriodMillis = fiveBaudBitLength / 10000;
+        long fmtFullPeriodMillis = fiveBaudBitLength / SharedObjects.Misc.Utils.TICKS_PER_MILLISECOND;
         // The correction subtracts the measured overrun once from the nominal delay. If the
         // overrun exceeds 200 ms the result is negative, and calibrateDelay rejects that value.
         int newDelay = (int) (delay - (fmtFullPeriodMillis - delay));

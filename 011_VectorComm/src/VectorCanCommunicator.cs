@@ -2,6 +2,7 @@ using System;
 using SharedObjects.CAN;
 using System.Collections.Generic;
 using SharedObjects;
+using SharedObjects.Misc;
 using System.Threading;
 
 namespace VectorComm
@@ -116,7 +117,7 @@ namespace VectorComm
                     // Ticks are 100 ns, so dividing by 10000 gives milliseconds since the last
                     // send. With frameSpacing 5 and a previous send 20000 ticks ago (2 ms), delay
                     // is 3 ms.
-                    delay = frameSpacing - ((now - t0) / 10000);
+                    delay = frameSpacing - ((now - t0) / Utils.TICKS_PER_MILLISECOND);
                     if (delay > 0 && delay < 1000) // possibly negative if we're falling behind, possibly over 1000 if a long pause since last update
                     {
                         // wait a little bit between sends, so we don't overwhelm the "can channel"

@@ -34,7 +34,7 @@ namespace Protocol.OBD
       
       if (requestData != null)
       {
-        long timestamp = DateTime.Now.Ticks/10000;
+        long timestamp = DateTime.Now.Ticks / Utils.TICKS_PER_MILLISECOND;
         
         // Use Synchronised lock:
         lock(requestDataList)
@@ -73,7 +73,7 @@ namespace Protocol.OBD
         {
           IRequestData requestData = requestDataList[address];
           
-          long diff = (DateTime.Now.Ticks - requestData.txTimestamp) / 10000;
+          long diff = (DateTime.Now.Ticks - requestData.txTimestamp) / Utils.TICKS_PER_MILLISECOND;
           // A request sent more than 2000 ms ago is dropped as timed out.
           if (diff > 2000)
           {

@@ -141,7 +141,7 @@ namespace Protocol.OBD
             {
                 // t1 holds the time in milliseconds; there are 10,000 ticks per millisecond. Every
                 // reading from this reply is stamped with the same t1.
-                t1 = DateTime.Now.Ticks / 10000;
+                t1 = DateTime.Now.Ticks / Utils.TICKS_PER_MILLISECOND;
 
                 byte mode = payload[0];
                 // popNext is set to true for any reply that has a matching request, even when the

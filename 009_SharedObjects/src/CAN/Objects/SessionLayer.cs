@@ -314,7 +314,7 @@ namespace SharedObjects.CAN.Objects
 					long tick = DateTime.Now.Ticks;
 					// Ticks are 100 ns, so dividing by 10000 gives ms. With a separation of 4 ms
 					// and 1 ms since the last frame, it sleeps 3 ms.
-					long diff = this.separationTime - ( ( tick - lastTick ) / 10000 );
+					long diff = this.separationTime - ( ( tick - lastTick ) / Utils.TICKS_PER_MILLISECOND );
 					if( diff > 0 )
 					{
 						System.Threading.Thread.Sleep( (int)(diff) );
