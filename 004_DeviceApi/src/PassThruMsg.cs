@@ -85,7 +85,7 @@ namespace DeviceApi
         {
             // The data buffer is 4128 bytes, and the four leading bytes are set to zero so
             // parseMask on this message yields a mask of 0.
-            IPassThruMsg maskMsg = new PassThruMsg(false, protocolid, 0, 0, 0, 0, 0, new byte[4128]);
+            IPassThruMsg maskMsg = new PassThruMsg(false, protocolid, 0, 0, 0, 0, 0, new byte[PassThruConstants.MAX_DATA_SIZE]);
             maskMsg.Data[0] = 0;
             maskMsg.Data[1] = 0;
             maskMsg.Data[2] = 0;

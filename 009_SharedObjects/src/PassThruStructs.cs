@@ -13,9 +13,9 @@ public unsafe struct PASSTHRU_MSG
 	public int DataSize;
 	public int ExtraDataIndex;
 	/// <summary>
-	/// 4128 equals PassThruConstants.MAX_DATA_SIZE; DataSize says how many bytes are used.
+	/// DataSize says how many bytes are used.
 	/// </summary>
-	public fixed byte Data[4128];
+	public fixed byte Data[SharedObjects.Api.PassThruConstants.MAX_DATA_SIZE];
 }
 
 [StructLayout(LayoutKind.Sequential)]
