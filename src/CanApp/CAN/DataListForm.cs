@@ -174,23 +174,23 @@ namespace CanApp.CAN
                 // logged once the form is disposed.
                 if (retValue)
                 {
-                    System.IO.TextWriter getCanDataLogWriter = iLogging.getCanDataLogWriter();
-                    if (getCanDataLogWriter != null)
+                    System.IO.TextWriter canDataLogWriter = iLogging.getCanDataLogWriter();
+                    if (canDataLogWriter != null)
                     {
                         secondsStr = iMiscFunc.getSecondsStr(System.DateTime.Now.Ticks);
                         // The receive thread and the comment button share this writer; the lock
                         // keeps their lines from interleaving.
                         lock (lockObject)
                         {
-                            getCanDataLogWriter.Write(secondsStr);
-                            getCanDataLogWriter.Write(" 1  ");
-                            getCanDataLogWriter.Write(string.Format("{0:x}", msgId).PadRight(16));
-                            getCanDataLogWriter.Write("Tx   ");
-                            getCanDataLogWriter.Write("d ");
+                            canDataLogWriter.Write(secondsStr);
+                            canDataLogWriter.Write(" 1  ");
+                            canDataLogWriter.Write(string.Format("{0:x}", msgId).PadRight(16));
+                            canDataLogWriter.Write("Tx   ");
+                            canDataLogWriter.Write("d ");
                             // This is the payload length in hex, so DataSize 7 is written as "3 ".
-                            getCanDataLogWriter.Write(string.Format("{0:x}", rxmsg.DataSize - 4) + " ");
-                            getCanDataLogWriter.WriteLine(valueData);
-                            getCanDataLogWriter.Flush();
+                            canDataLogWriter.Write(string.Format("{0:x}", rxmsg.DataSize - 4) + " ");
+                            canDataLogWriter.WriteLine(valueData);
+                            canDataLogWriter.Flush();
                         }
                     }
                 }
@@ -201,14 +201,14 @@ namespace CanApp.CAN
 
         private void addTxtBT_Click(object sender, EventArgs e)
         {
-            System.IO.TextWriter getCanDataLogWriter = iLogging.getCanDataLogWriter();
-            if (getCanDataLogWriter != null)
+            System.IO.TextWriter canDataLogWriter = iLogging.getCanDataLogWriter();
+            if (canDataLogWriter != null)
             {
                 lock (lockObject)
                 {
                     // The comment carries the time of the last logged message. It is empty until a
                     // message has been logged.
-                    getCanDataLogWriter.WriteLine(secondsStr + "    Comment: 0 " + textBox1.Text);
+                    canDataLogWriter.WriteLine(secondsStr + "    Comment: 0 " + textBox1.Text);
                 }
             }
         }

@@ -25,26 +25,26 @@ namespace SharedObjects.DataLogging.Objects
 
 			// Latitude is ddmm.mmmm: two degree digits plus minutes over 60, e.g. "4807.038" gives
 			// 48 + 7.038/60 = 48.1173.
-			double l = lat.Length >= 2 ? safeParse(lat.Substring(0, 2)) + safeParse(lat.Substring(2)) / 60.0 : 0.0;
+			double latDegrees = lat.Length >= 2 ? safeParse(lat.Substring(0, 2)) + safeParse(lat.Substring(2)) / 60.0 : 0.0;
 			// Longitude uses three degree digits, e.g. "01131.000" gives 11 + 31/60 = 11.5167.
-			double l1 = lon.Length >= 3 ? safeParse(lon.Substring(0, 3)) + safeParse(lon.Substring(3)) / 60.0 : 0.0;
+			double lonDegrees = lon.Length >= 3 ? safeParse(lon.Substring(0, 3)) + safeParse(lon.Substring(3)) / 60.0 : 0.0;
 			// Anything other than "N" or "E" is treated as south or west and negated, including an
 			// empty field.
 			if (latNS == "N")
 			{
-				this.lat = l;
+				this.lat = latDegrees;
 			}
 			else
 			{
-				this.lat = -l;
+				this.lat = -latDegrees;
 			}
 			if (lonWE == "E")
 			{
-				this.lon = l1;
+				this.lon = lonDegrees;
 			}
 			else
 			{
-				this.lon = -l1;
+				this.lon = -lonDegrees;
 			}
 			// 1 knot is 1.852 km/h; 10 knots gives 18.52 km/h and about 11.51 mph.
 			speedKph = 1.852 * safeParse(speedKnots);
