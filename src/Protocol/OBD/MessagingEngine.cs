@@ -97,15 +97,13 @@ namespace Protocol.OBD {
 
         public void stopThread() {
             doRun = false;
-            // Clears the queue under the lock the sender thread uses.
+            // Clears the queue under the lock the sender thread uses, and wakes that thread.
             lock (sendList) {
                 sendList.Clear();
+                Monitor.PulseAll(sendList);
             }
             if (sendMsgThread != null) {
                 // Woken, it ends by itself after its send delay at most; Mono may crash aborting a waiting thread.
-                lock (sendList) {
-                    Monitor.PulseAll(sendList);
-                }
                 sendMsgThread.Join(iPreferences.sendDelay + 500);
                 sendMsgThread.Abort();
                 sendMsgThread.Interrupt();
