@@ -417,12 +417,8 @@ namespace SharedObjects.CAN.Objects
 							if( txBlockSize == 0 )
 							{
 								txBlockSize = uint.MaxValue;
-								Monitor.PulseAll( sendQueue );
 							}
-							else
-							{
-								Monitor.PulseAll( sendQueue );
-							}
+							Monitor.PulseAll( sendQueue );
 						}
 					}
 					break;
