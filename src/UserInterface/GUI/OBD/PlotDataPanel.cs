@@ -258,9 +258,11 @@ namespace UserInterface.GUI.OBD
                             bmp.Save(fileStream, System.Drawing.Imaging.ImageFormat.Bmp);
                             break;
                         case 3:
+                        case 8:
                             bmp.Save(fileStream, System.Drawing.Imaging.ImageFormat.Jpeg);
                             break;
                         case 4:
+                        case 9:
                             bmp.Save(fileStream, System.Drawing.Imaging.ImageFormat.Tiff);
                             break;
                         case 5:
@@ -271,12 +273,6 @@ namespace UserInterface.GUI.OBD
                             break;
                         case 7:
                             bmp.Save(fileStream, System.Drawing.Imaging.ImageFormat.Exif);
-                            break;
-                        case 8:
-                            bmp.Save(fileStream, System.Drawing.Imaging.ImageFormat.Jpeg);
-                            break;
-                        case 9:
-                            bmp.Save(fileStream, System.Drawing.Imaging.ImageFormat.Tiff);
                             break;
                     }
                 }
