@@ -295,14 +295,11 @@ namespace Gauges
         }
 
         /// <summary>
-        /// For data sets 1 and 2, index holds the gauge number and is used directly as an array
-        /// index. Those numbers must lie in 0–7 to fit the arrays of 8 sized in
-        /// showGaugesButton_Click. For data set 3 it only signals that a match was found.
+        /// For data sets 1 and 2, the item's gauge number is used directly as an array index.
+        /// Those numbers must lie in 0–7 to fit the arrays of 8 sized in showGaugesButton_Click.
         /// </summary>
         private void handleDataSet(uint dataSet, byte mode, UInt32 pid, pidgroup.pidlist.sensordata sensor, float value)
         {
-            int index = -1;
-            SharedObjects.Misc.XmlClass.telltaleitem telltaleItemValue = null;
             for (int i = 0; i < sensorMap.Count; i++)
             {
                 SensorMapItem item = sensorMap[i];
@@ -315,28 +312,23 @@ namespace Gauges
                     item.sensor.offset == sensor.offset && item.dataSet == dataSet &&
                     item.sensor.startbit == sensor.startbit)
                 {
-                    index = (int) item.gauge;
-                    telltaleItemValue = item.telltaleItemValue;
-
-                    if (index >= 0)
+                    int index = (int) item.gauge;
+                    lock (valueUpdateLockObject)
                     {
-                        lock (valueUpdateLockObject)
+                        switch (dataSet)
                         {
-                            switch (dataSet)
-                            {
-                                case 2:
-                                    digitalValues[index] = value;
-                                    break;
-                                case 3:
-                                    setTelltale(value, telltaleItemValue);
-                                    break;
-                                default:
-                                    values[index] = value;
-                                    break;
-                            }
-                            // Also set for telltales, so the value arrays are copied on that pass too.
-                            updatedValues = true;
+                            case 2:
+                                digitalValues[index] = value;
+                                break;
+                            case 3:
+                                setTelltale(value, item.telltaleItemValue);
+                                break;
+                            default:
+                                values[index] = value;
+                                break;
                         }
+                        // Also set for telltales, so the value arrays are copied on that pass too.
+                        updatedValues = true;
                     }
                 }
             }
