@@ -87,6 +87,23 @@ namespace CanApp.Tests
                 find<Button>(adapter, "detectButton").PerformClick();
                 Assert.True(waitFor(() => find<Button>(adapter, "detectButton").Enabled), "detection ends");
                 Assert.Contains("Matched Protocol = 'ISO15765'", app.Controls.Cast<Control>().Select(c => allText(c)).Aggregate((a, b) => a + b));
+
+                // With no ECU answering, all protocols are probed, also those after a row without a speed.
+                string vehicle = File.ReadAllText(driver.ecuFile);
+                File.WriteAllText(driver.ecuFile, "");
+                // The stand-in reloads on a new modification time, which counts whole seconds.
+                File.SetLastWriteTimeUtc(driver.ecuFile, DateTime.UtcNow.AddMinutes(-1));
+                var allProtocols = find<CheckBox>(adapter, "allProtocolsCB");
+                allProtocols.Focus();
+                allProtocols.Checked = true;
+                var rows = find<DataGridView>(adapter, "protocolsDgv").Rows;
+                Assert.Contains(rows.Cast<DataGridViewRow>(), r => ((string)r.Cells["col_protocol"].Value).StartsWith("SERIAL_AT_ELM"));
+                find<Button>(adapter, "detectButton").PerformClick();
+                object neutral = typeof(ProtocolSelectPanel).GetField("cogNeutral", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+                // Rows whose protocol can't be detected keep their icon.
+                foreach (DataGridViewRow row in rows.Cast<DataGridViewRow>().Where(r => ((Protocol.ProtocolItemWrapper)r.Cells["col_item"].Value).protocol.canDetect))
+                    Assert.True(waitFor(() => row.Cells["col_status"].Value != neutral), row.Cells["col_protocol"].Value + " is probed");
+                File.WriteAllText(driver.ecuFile, vehicle);
                 find<Button>(adapter, "closeBT").PerformClick();
 
                 // Developer mode offers the PID browser on the connection.

@@ -518,10 +518,10 @@ namespace UserInterface.GUI
                         List<ecuData> ecus = getProbeEcus(protocolItemWrapper, is29bit);
 
                         IPassThruConnection passThruConnection = new DeviceApi.J2534.PassThruConnection(passThruDevice);
-                        PassThruConstants.resultCode conStat = performConnect(protocolItemWrapper, passThruConnection);
 
                         try
                         {
+                            PassThruConstants.resultCode conStat = performConnect(protocolItemWrapper, passThruConnection);
                             if (conStat == PassThruConstants.resultCode.STATUS_NOERROR)
                             {
                                 int timeout = protocolItemWrapper.protocol.timeout;
