@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -130,9 +131,19 @@ namespace CanApp.Tests
                 find<TextBox>(editor, "descriptionTB").Text = "System Too Lean (Bank 1)";
                 find<Button>(editor, "addButton").PerformClick();
                 find<Button>(editor, "saveButton").PerformClick();
+
+                // A code added, then another vehicle chosen: the prompt's Yes saves the code first.
+                find<TextBox>(editor, "codeTB").Text = "P0172";
+                find<TextBox>(editor, "descriptionTB").Text = "System Too Rich (Bank 1)";
+                find<Button>(editor, "addButton").PerformClick();
+                var vehicles = find<ComboBox>(editor, "vehicleCB");
+                vehicles.Focus();
+                using (script(Tuple.Create<Type, Action<Form>>(okMessageBox().Item1, f => f.DialogResult = DialogResult.Yes)))
+                    vehicles.SelectedIndex = 1;
             }
             var lines = File.ReadAllLines(dir + "obdcodes.txt");
             Assert.Contains("P0171 System Too Lean (Bank 1)", lines);
+            Assert.Contains("P0172 System Too Rich (Bank 1)", lines);
             Assert.Equal(lines.OrderBy(l => l, System.StringComparer.Ordinal), lines);
         }
     }

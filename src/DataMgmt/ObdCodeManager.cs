@@ -22,6 +22,8 @@ namespace DataMgmt
         private readonly ILogging iLogging;
         private ObdCodeFileAccess obdCodeFileAccess;
         private bool dirty;
+        // The vehicle box entry whose codes the grid shows.
+        private int shownIndex;
         private readonly IDataSource iDataSource;
         private readonly string dataFileDir;
 
@@ -142,10 +144,28 @@ namespace DataMgmt
             var cb = (ComboBox)sender;
             // Only user-made selections reload. The constructor sets SelectedIndex itself and then
             // loads explicitly, so this guard stops that change from loading twice.
-            if (cb.Focused && cb.Visible)
+            if (cb.Focused && cb.Visible && cb.SelectedIndex != shownIndex)
             {
+                // Unsaved edits belong to the entry shown so far: as on closing, Yes saves them
+                // there, No drops them and Cancel goes back to that entry.
+                var dlgRes = DialogResult.No;
+                if (dirty)
+                {
+                    dlgRes = MessageBox.Show("Do you want to save updated data?", "Confirm", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
+                    // The box took the focus, which the next choice in this box needs.
+                    cb.Focus();
+                }
+                if (dlgRes == DialogResult.Yes)
+                    saveCodes();
+                if (dlgRes == DialogResult.Cancel)
+                {
+                    cb.SelectedIndex = shownIndex;
+                    return;
+                }
                 obdCodeFileAccess = selectVehicle();
                 refreshData();
+                dirty = false;
+                shownIndex = cb.SelectedIndex;
             }
         }
 
@@ -235,7 +255,7 @@ namespace DataMgmt
             }
             else
             {
-                var vehicle = iDataSource.vehicles[vehicleCB.SelectedIndex - 1];
+                var vehicle = iDataSource.vehicles[shownIndex - 1];
 
                 var dlgRes = DialogResult.OK;
                 // Repeat until the user cancels or the vehicle's file exists in dataFileDir. Only
