@@ -102,6 +102,21 @@ namespace CanApp.Tests
             Assert.Empty(readings.other);
         }
 
+        [Fact]
+        public void Iso14230_in_checksum_mode_hands_the_parsers_the_data_without_the_checksum()
+        {
+            Readings readings; TestLogging log;
+            var parser = modeParser(out readings, out log);
+            var protocol = Protocols.getProtocolById(Protocols.ISO14230);
+            var kline = new Protocol.Protocol_ISO14230(log, protocol, new Protocol.MessageHandler(log, 1000, null, protocol), 0xF1, true, null);
+            kline.addModeParser(parser);
+
+            byte[] data = { 0x87, 0xF1, 0x10, 0x43, 0x01, 0x00, 0x00, 0x00, 0x00, 0x00 };
+            byte[] message = data.Concat(new[] { (byte)Utils.getChecksum(data, 0, data.Length) }).ToArray();
+            kline.receiveMessage(new DeviceApi.PassThruMsg(false, protocol.id, 0, 0, 0, message.Length, 0, message));
+            Assert.Equal(data.Skip(3), readings.other.Single());
+        }
+
         private class SsmPanel : ISsmPanel
         {
             public byte[] capBytes;

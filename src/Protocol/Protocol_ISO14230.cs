@@ -173,6 +173,10 @@ namespace Protocol
             // Guards against a header that claims more header bytes than were received.
             if (dataStart < rxmsg.DataSize) {
                 byte[] payload = extractPayload(rxmsg, dataStart);
+                if (checksum) {
+                    // The checksum byte is no part of the data.
+                    Array.Resize(ref payload, payload.Length - 1);
+                }
                 dispatchMessage(rxmsg, payload, (uint) source, 0);
             } else {
                 iLogging.appendText("Data start is beyond end of received data.\r\n", (int) LogLevel.LOG_ERROR);
