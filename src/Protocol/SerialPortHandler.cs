@@ -46,8 +46,8 @@ namespace Protocol
 
         public void write(Byte[] ba)
         {
-            // The same bytes go out twice: first as lowercase hex pairs separated by spaces, then
-            // raw. For example, {0x0A, 0xFF} sends "0a ff" and then the two raw bytes.
+            // The bytes go out as lowercase hex pairs separated by spaces, as the adapters' text
+            // commands are written; writeRaw sends them raw. For example, {0x0A, 0xFF} sends "0a ff".
             bool first = true;
             foreach (Byte bb in ba)
             {
@@ -57,7 +57,6 @@ namespace Protocol
                     first = false;
                 serialPort.Write(bb.ToString("x2"));
             }
-            serialPort.Write(ba, 0, ba.Length);
         }
 
         public void writeRaw(Byte[] ba)
