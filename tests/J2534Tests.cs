@@ -84,8 +84,11 @@ namespace CanApp.Tests
                 TreeNode node = adapterNode(app);
                 Control adapter = ((PanelTreeNode)node).userControl;
                 find<Button>(adapter, "openBT").PerformClick();
+                var rows = find<DataGridView>(adapter, "protocolsDgv").Rows;
+                Func<string, object> icon = name => typeof(ProtocolSelectPanel).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
                 find<Button>(adapter, "detectButton").PerformClick();
-                Assert.True(waitFor(() => find<Button>(adapter, "detectButton").Enabled), "detection ends");
+                // A row's icon is set once its connection is closed; each protocol's start enables the buttons mid-scan.
+                Assert.True(waitFor(() => rows[0].Cells["col_status"].Value == icon("cogGreen")), "detection ends");
                 Assert.Contains("Matched Protocol = 'ISO15765'", app.Controls.Cast<Control>().Select(c => allText(c)).Aggregate((a, b) => a + b));
 
                 // With no ECU answering, all protocols are probed, also those after a row without a speed.
@@ -96,13 +99,11 @@ namespace CanApp.Tests
                 var allProtocols = find<CheckBox>(adapter, "allProtocolsCB");
                 allProtocols.Focus();
                 allProtocols.Checked = true;
-                var rows = find<DataGridView>(adapter, "protocolsDgv").Rows;
                 Assert.Contains(rows.Cast<DataGridViewRow>(), r => ((string)r.Cells["col_protocol"].Value).StartsWith("SERIAL_AT_ELM"));
                 find<Button>(adapter, "detectButton").PerformClick();
-                object neutral = typeof(ProtocolSelectPanel).GetField("cogNeutral", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
-                // Rows whose protocol can't be detected keep their icon.
+                // Each row ends red (no answer) once probed; rows whose protocol can't be detected keep their icon.
                 foreach (DataGridViewRow row in rows.Cast<DataGridViewRow>().Where(r => ((Protocol.ProtocolItemWrapper)r.Cells["col_item"].Value).protocol.canDetect))
-                    Assert.True(waitFor(() => row.Cells["col_status"].Value != neutral), row.Cells["col_protocol"].Value + " is probed");
+                    Assert.True(waitFor(() => row.Cells["col_status"].Value == icon("cogRed")), row.Cells["col_protocol"].Value + " is probed");
                 File.WriteAllText(driver.ecuFile, vehicle);
                 find<Button>(adapter, "closeBT").PerformClick();
 
